@@ -1,0 +1,6 @@
+namespace ClientServerCommuns.Code
+{
+    public class ActorProperiesKey
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClientServerCommuns.Constant
+{
+    public static class PhoenixPokerVariablesGlobal
+    {
+        public static readonly string MasterServerAddress = "MasterServerAddress";
+    }
+}

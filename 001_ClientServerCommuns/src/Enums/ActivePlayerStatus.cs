@@ -1,0 +1,13 @@
+namespace ClientServerCommuns.Enums
+{
+    [System.Serializable]
+    public enum ActivePlayerStatus : byte
+    {
+        Droped = 0,
+        WaitingHisTurn,
+        WaitingNextGame,
+        CurrentPlayer,
+        AllIn,
+        Watcher,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ClientServerCommuns.Enums
+{
+    public enum GameOperationType : byte
+    {
+        Drop = 0,
+        Raise,
+        Call,
+        Check
+    }
+}

@@ -1,0 +1,9 @@
+namespace ClientServerCommuns.Enums
+{
+    public enum GameType : byte
+    {
+        Standard = 0,
+        Tounament,
+        Unknow
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections;
+
+namespace ClientServerCommuns.Serializable
+{
+    [Serializable]
+    public class PlayersCards
+    {
+        public Hashtable PlayersCard { get; set; }
+    }
+}

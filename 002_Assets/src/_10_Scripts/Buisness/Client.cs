@@ -1,0 +1,1067 @@
+namespace Assets._10_Scripts.Buisness
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    using Assets.Scripts.Enums;
+    using Assets.Scripts.Party;
+    using Assets.Scripts.Sound;
+    using Assets.Scripts.Utils;
+
+    using ClientServerCommuns;
+    using ClientServerCommuns.Enums;
+    using ClientServerCommuns.Serializable;
+
+    using ExitGames.Client.Photon;
+    using ExitGames.Client.Photon.LoadBalancing;
+
+    using I2.Loc;
+
+    using Player_TDS;
+
+    using Soomla.Store;
+
+    using UnityEngine;
+    using Assets._10_Scripts.Room;
+    using Assets._10_Scripts.Utils;
+    using Assets._10_Scripts.Buisness.Interface;
+
+    using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+    public class Client : LoadBalancingClient
+    {
+        #region Constructors and Destructors
+        static Client()
+        {
+            // Registers the custom serializable types with Photon once per AppDomain, before any
+            // client exists. Each type code must be unique and match the server, or these types
+            // cannot be sent or read.
+            PhotonPeer.RegisterType(typeof(BasePlayer), (byte)EventCostumType.BasePlayer, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(BaseGame), (byte)EventCostumType.BaseGame, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(Winners), (byte)EventCostumType.WinnersId, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayersCards), (byte)EventCostumType.PlayersCard, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(CustomGameProperties), (byte)EventCostumType.CustomGameProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayerProperties), (byte)EventCostumType.PlayerProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayersProperties), (byte)EventCostumType.PlayersProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PokerVirtualCurrencyPack), (byte)EventCostumType.PokerVirtualCurrencyPack, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(Currency), (byte)EventCostumType.Currency, Serializer.Serialize, Serializer.Deserialize);
+        }
+
+        public Client(IPartyManager partyManager, RoomManager roomManager)
+        {
+            PartyManager = partyManager;
+            RoomManager = roomManager;
+            // The master address, AppId and AppVersion must match the server setup, or connection
+            // and matchmaking fail.
+            MasterServerAddress = "192.168.56.1:5055";
+            AppId = "Poker";
+            AppVersion = "1.0";
+            NickName = "unityPlayer";
+            AutoLogin = true;
+        }
+        #endregion
+
+        #region Public Properties
+        /// <summary>
+        /// Hides the base PartyManager but writes through to it too, so base class code sees the
+        /// same manager. Always set it through this property so the two stay in step.
+        /// </summary>
+        public new IPartyManager PartyManager
+        {
+            get { return _partyManager; }
+            set
+            {
+                _partyManager = value;
+                base.PartyManager = value;
+            }
+        }
+
+        public bool AutoLogin { get; set; }
+
+        /// <summary> Returns the type of server the client is connected to. </summary>
+        public ServerType IsConnectTo
+        {
+            get
+            {
+                // Anything other than the master server, including a disconnected state, is
+                // reported as Game.
+                if (Server == ServerConnection.MasterServer)
+                {
+                    return ServerType.Master;
+                }
+                else
+                {
+                    return ServerType.Game;
+                }
+            }
+        }
+
+        /// <summary> Local player. </summary>
+        public PokerPlayer Player
+        {
+            get
+            {
+                return LocalPlayer;
+            }
+        }
+
+        /// <summary> Serveur renvoi une erreur. </summary>
+        public bool IsOnError { get; set; }
+
+        public RoomManager RoomManager { get; set; }
+        #endregion
+
+        #region Methods
+        // Create a our Player when needed.
+        protected internal override ExitGames.Client.Photon.LoadBalancing.Player CreatePlayer(
+            string actorName,
+            int actorNumber,
+            bool isLocal,
+            Hashtable actorProperties)
+        {
+            // Every actor in a room becomes a PokerPlayer. LocalPlayer and the casts in the event
+            // handlers rely on this.
+            return new PokerPlayer(actorName, actorNumber, isLocal, actorProperties, this.RoomManager, _partyManager);
+        }
+
+        public override void OnOperationResponse(OperationResponse operationResponse)
+        {
+            // The base class runs first so its state changes, such as moving from master to game
+            // server, are done before the custom handlers below.
+            base.OnOperationResponse(operationResponse);
+
+            try
+            {
+                // ToStringFull can throw on some payloads. If it does, a short summary is logged
+                // instead, so logging never stops the response from being handled.
+                KGFDebug.LogInfo(operationResponse.ToStringFull(), KGFCategories.Photon);
+            }
+            catch (Exception)
+            {
+                KGFDebug.LogInfo(
+                    string.Format(
+                        "Op={0}, ReturnCode={1},DebugMessage={2}",
+                        operationResponse.OperationCode,
+                        operationResponse.ReturnCode,
+                        operationResponse.DebugMessage),
+                    KGFCategories.Photon);
+            }
+
+            switch (operationResponse.OperationCode)
+            {
+                case (byte)OperationCode.GetLastLoginMode:
+                    HandleGetLastLoginMode(operationResponse);
+                    break;
+                case (byte)OperationCode.Login:
+                    HandleLoginMaster(operationResponse);
+                    break;
+                case (byte)OperationCode.LoginPlayer:
+                    // LoginPlayer responses are handled only while connected to a game server.
+                    if (IsConnectTo == ServerType.Game)
+                    {
+                        HandleLoginGame(operationResponse);
+                    }
+
+                    break;
+                case (byte)OperationCode.GetListBinds:
+                    HandleGetListBinds(operationResponse);
+                    break;
+                case (byte)OperationCode.GetStore:
+                    HandleGetStore(operationResponse);
+                    break;
+                case (byte)OperationCode.JoinGame:
+                    HandleOperationFindGame(operationResponse);
+                    break;
+                case (byte)OperationCode.SetPosition:
+                    HandleOperationSetPosition(operationResponse);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Applies the chip change prepared by OpSetPosition. An ImpossibleLoadAccount code reports
+        /// insufficient funds and changes no inventory. Any other return code, including other
+        /// errors, gives back or takes _gameAmount. The callback always gets false, whatever the
+        /// outcome.
+        /// </summary>
+        private void HandleOperationSetPosition(OperationResponse operationResponse)
+        {
+            // Trap Money is need
+            if (operationResponse.ReturnCode == (short)ErrorCode.ImpossibleLoadAccount)
+            {
+                RoomManager.InsufisantAmount();
+            }
+            else
+            {
+                // Refundable player.
+                if (_wantGetUp)
+                {
+                    // Standing up returns the chips that were in play to the local store
+                    // inventory.
+                    StoreInventory.GiveItem(CurrencyConst.Chip, _gameAmount);
+                }
+                else
+                {
+                    // Deducted the amount invested in the game.
+                    StoreInventory.TakeItem(CurrencyConst.Chip, _gameAmount);
+                }
+            }
+            if (_callBackOpSetPosition != null)
+            {
+                _callBackOpSetPosition(false);
+            }
+        }
+
+        /// <summary> Handle when we receive the response of JoinGameServer </summary>
+        /// <param name="operationResponse">
+        /// The operation response.
+        /// </param>
+        public void HandleOperationJoinGameServer(OperationResponse operationResponse)
+        {
+            // Any non-zero return code stops here, before the game login is sent.
+            if (operationResponse.ReturnCode != 0)
+            {
+                OperationError(operationResponse);
+                PartyManager.OnConnectError(false);
+                return;
+            }
+
+            KGFDebug.LogInfo("HandleOperationJoinGameServer OK ", KGFCategories.Photon);
+
+            // Login the Player
+            OpLoginOnGame();
+
+            OpSetCustomPropertiesOfActor(LocalPlayer.ID, LocalPlayer.CustomProperties);
+
+            // Initialize PokerPlayer.properties
+            LocalPlayer.PlayerProperties = ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.PlayerProperties;
+        }
+
+        private void HandleLoginGame(OperationResponse operationResponse)
+        {
+            PokerPlayer appUser = LocalPlayer;
+            if (operationResponse.ReturnCode == (short)ErrorCode.Ok)
+            {
+                appUser.IsLogInMode = appUser.LoginMode;
+                KGFDebug.LogInfo("Log on game", KGFCategories.PartyLogique);
+                IsOnError = false;
+
+                object[] basePlayersArray;
+
+                // The casts assume the server always sends these parameters with these types. A
+                // missing key or a wrong type throws.
+                basePlayersArray = (object[])operationResponse.Parameters[(byte)ParameterCode.BasePlayers];
+
+                RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
+
+                RoomManager.BaseGame = (BaseGame)operationResponse.Parameters[(byte)ParameterCode.BaseGame];
+
+                PartyManager.GameProperty = (CustomGameProperties)operationResponse.Parameters[(byte)ParameterCode.CustomGameProperty];
+
+                UpdateGameUI();
+            }
+            else
+            {
+                if (operationResponse.ReturnCode == (short)ErrorCode.PlayerAlreadyInRoom)
+                {
+                    var message = ScriptLocalization.Get(I2TranslationConst.PlayerAlreadyInRoom);
+                    MessageBox.Show(message, null, null, MessageBoxButtons.OK);
+                }
+
+                // A failed game login clears the logged-in state, so code that checks IsLogInMode
+                // treats the player as logged out.
+                appUser.IsLogInMode = LoginMode.NoLogin;
+
+                OperationError(operationResponse);
+                PartyManager.OnConnectError(false);
+            }
+        }
+
+        private void HandleOperationFindGame(OperationResponse operationResponse)
+        {
+            // NoRandomMatchFound is not treated as an error. The client waits, and a later
+            // JoinnedGame event brings the room to join.
+            if (operationResponse.ReturnCode == (short)ErrorCode.NoRandomMatchFound)
+            {
+                KGFDebug.LogInfo("HandleOperationFindGame WaitForRoomInWaitEvent", KGFCategories.PartyLogique);
+                return;
+            }
+
+            if (operationResponse.ReturnCode != 0)
+            {
+                OperationError(operationResponse);
+                PartyManager.OnConnectError(false);
+            }
+            else
+            {
+                KGFDebug.LogInfo("HandleOperationFindGame OK", KGFCategories.PartyLogique);
+
+                // BindId and CaveId are stored before the room is joined, so the room properties
+                // sent in OpJoinOrCreateRoom hold the server's choice.
+                PartyManager.GameProperty.BindID = (int)operationResponse[(byte)ParameterCode.BindId];
+
+                PartyManager.GameProperty.CaveId = (int)operationResponse[(byte)ParameterCode.CaveId];
+                OpJoinOrCreateRoom((string)operationResponse[(byte)ParameterCode.RoomName]);
+            }
+        }
+
+        private void HandleGetStore(OperationResponse operationResponse)
+        {
+            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            {
+                PartyManager.OnConnectError(false);
+                OperationError(operationResponse);
+            }
+            else
+            {
+                var currencys = ((Currency[]) operationResponse[(byte)ParameterCode.CurencyPacks]).ToList();
+                var nbRoundPerTournamentSitNGo = (int) operationResponse[(byte) ParameterCode.NbRoundPerTournamentSitNGo];
+                var virtualCurrencyPack = ((PokerVirtualCurrencyPack[]) operationResponse[(byte) ParameterCode.VirtualCurrencyPacks]).ToList();
+                PokerStore.Instance.Init(currencys, virtualCurrencyPack, nbRoundPerTournamentSitNGo);
+            }
+        }
+
+        private void HandleGetListBinds(OperationResponse operationResponse)
+        {
+            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            {
+                PartyManager.OnConnectError(false);
+                OperationError(operationResponse);
+            }
+            else
+            {
+                ListBinds.Instance.OnListBindReceived((Hashtable)operationResponse[(byte)ParameterCode.ListBind]);
+                ListBinds.Instance.OnListCaveReceived((Hashtable)operationResponse[(byte)ParameterCode.ListCave]);
+                ListBinds.Instance.GainPerCent = (double[])operationResponse[(byte)ParameterCode.GainRate];
+            }
+        }
+
+        /// <summary> Local player. </summary>
+        public PokerPlayer LocalPlayer
+        {
+            get
+            {
+                return (PokerPlayer)base.LocalPlayer;
+            }
+        }
+
+        public bool PauseConnect { get; set; }
+
+        private void HandleLoginMaster(OperationResponse operationResponse)
+        {
+            if (operationResponse.ReturnCode != 0)
+            {
+                PartyManager.OnConnectError(false);
+                OperationError(operationResponse);
+            }
+            else
+            {
+                // The bind list is always requested after a master login. The store and the popup
+                // messages are only handled for the global party manager.
+                OpGetListBind();
+
+                #region PopUp Masages
+                if (PartyManager == ApplicationManager.Instance.GlobalPartyManager)
+                {
+                    OpGetStore();
+
+                    string[][] messages = null;
+                    if (operationResponse.Parameters.ContainsKey((byte)ParameterCode.Messages))
+                    {
+                        messages = (string[][])operationResponse.Parameters[(byte)ParameterCode.Messages];
+                    }
+
+                    string[][] gifts = null;
+                    if (operationResponse.Parameters.ContainsKey((byte)ParameterCode.Gifts))
+                    {
+                        gifts = (string[][])operationResponse.Parameters[(byte)ParameterCode.Gifts];
+                    }
+
+                    // Messages are shown first and then the gifts, one box after another, each
+                    // opened from the close callback of the box before.
+                    if (messages != null)
+                    {
+                        ShowMessage(messages, 0, gifts);
+                    }
+                    else
+                    {
+                        ShowGifts(gifts, 0);
+                    }
+                }
+                #endregion
+
+                LocalPlayer.PlayerProperties = (PlayerProperties)operationResponse.Parameters[(byte)ParameterCode.PlayerProperties];
+                LocalPlayer.CalculateSprite();
+
+                LocalPlayer.IsLogInMode = LocalPlayer.LoginMode;
+
+                ApplicationManager.Instance.MergeName();
+                IsOnError = false;
+            }
+        }
+
+        /// <summary>
+        /// Shows messages[i] and, when it is closed, the next one. After the last message it starts
+        /// on the gifts. Each entry must hold at least two strings, used as the two texts of the
+        /// box. The returned value is always Yes and carries no result.
+        /// </summary>
+        private static DialogResult ShowMessage(string[][] messages, int i, string[][] gifts)
+        {
+            if (i < messages.Count())
+            {
+                MessageBox.Show(messages[i][0], messages[i][1], result => ShowMessage(messages, i + 1, gifts), MessageBoxButtons.OK);
+            }
+            else
+            {
+                ShowGifts(gifts, 0);
+            }
+
+            return DialogResult.Yes;
+        }
+
+        private static DialogResult ShowGifts(string[][] gifts, int i)
+        {
+            // Null or empty gifts show nothing.
+            if (gifts != null && i < gifts.Count())
+            {
+                MessageBox.Show(gifts[i][0], gifts[i][1], result => ShowGifts(gifts, i + 1), MessageBoxButtons.OK);
+            }
+
+            return DialogResult.Yes;
+        }
+
+        private void OpGetStore()
+        {
+            var parameters = new Dictionary<byte, object>();
+
+            KGFDebug.LogInfo("OpGetStore ", KGFCategories.PartyLogique);
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.GetStore, parameters, true);
+        }
+
+        private void HandleGetLastLoginMode(OperationResponse operationResponse)
+        {
+            PokerPlayer appUser = LocalPlayer;
+            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            {
+                PartyManager.OnConnectError(false);
+                OperationError(operationResponse);
+            }
+            else
+            {
+                // The login mode arrives as a byte and is cast to LoginMode. LoginAction then acts
+                // on it.
+                appUser.LoginMode = (LoginMode)(byte)operationResponse.Parameters[(byte)ParameterCode.LoginMode];
+                LoginAction();
+            }
+        }
+
+        private static void OperationError(OperationResponse operationResponse)
+        {
+            KGFDebug.LogError(
+                string.Format(
+                    "{0}, error:{1}, DebugMessage{2}",
+                    operationResponse.ToStringFull(),
+                    operationResponse.ReturnCode,
+                    operationResponse.DebugMessage),
+                KGFCategories.Photon);
+        }
+        #endregion
+
+        #region Methods
+        public void OpLoginMaster()
+        {
+            // The login state is cleared before the request. It is set again only by a successful
+            // HandleLoginMaster.
+            LocalPlayer.IsLogInMode = LoginMode.NoLogin;
+
+            if (LocalPlayer.PlayerProperties == null)
+            {
+                LocalPlayer.PlayerProperties = new PlayerProperties();
+            }
+
+            // The FacebookId is always copied from the global party manager's player, so every
+            // party logs in with the same social account.
+            LocalPlayer.PlayerProperties.FacebookId = ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.PlayerProperties.FacebookId;
+            var parameters = new Dictionary<byte, object>
+                {
+                  { (byte)ParameterCode.LoginMode, (byte)LocalPlayer.LoginMode },
+                  { (byte)ParameterCode.FaceBookId, LocalPlayer.PlayerProperties.FacebookId },
+                  { (byte)ParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier },
+                  { (byte)ParameterCode.GetMessages, (ApplicationManager.Instance.GlobalPartyManager == PartyManager) }
+                };
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.Login, parameters, true);
+        }
+
+        public void OpFindGame()
+        {
+            Player.IsLogInMode = LoginMode.NoLogin;
+
+            var parameters = new Hashtable();
+
+            // A fixed bind or cave is only sent when automatic choice is off. Sng sends BindId and
+            // Cash sends CaveId, and other game types send neither.
+            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Sng)
+            {
+                parameters.Add("BindId", PartyManager.GameProperty.BindID);
+            }
+
+            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Cash)
+            {
+                parameters.Add("CaveId", PartyManager.GameProperty.CaveId);
+            }
+
+            var operationParameters = new Dictionary<byte, object>
+                {
+                    { (byte)ParameterCode.GameType, (byte)(int)base.PartyManager.GameProperty.GameType },
+                    { (byte)ParameterCode.CustomProperty, parameters }
+                };
+
+            KGFDebug.LogInfo("OpFindGame ", KGFCategories.PartyLogique);
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.JoinGame, operationParameters, true);
+        }
+
+        public void OpPrivateGame(string gameId)
+        {
+            Player.IsLogInMode = LoginMode.NoLogin;
+
+            // Only PrivateUnlimited games can join a given room name. Any other case, or a null
+            // id, creates a new room with a random GUID name.
+            if (gameId == null || PartyManager.GameProperty.GameType != GameType.PrivateUnlimited)
+            {
+                gameId = Guid.NewGuid().ToString();
+            }
+
+            KGFDebug.LogDebug("OpPrivateGame GUID=" + gameId, KGFCategories.PartyLogique);
+            OpJoinOrCreateRoom(gameId);
+        }
+
+        /// <summary> Opérattion du photon en vu d'une identification. </summary>
+        private void OpLoginOnGame()
+        {
+            PokerPlayer pokerPlayer = LocalPlayer;
+
+            // call into the game server
+            var parameters = new Dictionary<byte, object>
+                                 {
+                                     { (byte)ParameterCode.ActorNumber, pokerPlayer.PlayerProperties.PokerUserId },
+                                     { (byte)ParameterCode.FaceBookId, pokerPlayer.PlayerProperties.FacebookId }
+                                 };
+
+            KGFDebug.LogInfo("opPlayerLogin ", KGFCategories.PartyLogique);
+            loadBalancingPeer.OpCustom((byte)OperationCode.LoginPlayer, parameters, true);
+        }
+
+        private void OpJoinOrCreateRoom(string roomName)
+        {
+            // The whole game property goes into the room properties and is made visible in the
+            // lobby under the key PokerGameProperty.
+            var pokerGameProperty = new Hashtable { { "PokerGameProperty", PartyManager.GameProperty } };
+
+            var roomOpts = new RoomOptions
+            {
+                CustomRoomProperties = pokerGameProperty,
+                EmptyRoomTtl = 10,
+                IsOpen = true,
+                IsVisible = true,
+                CheckUserOnJoin = true,
+                CustomRoomPropertiesForLobby = new[] { "PokerGameProperty" },
+                MaxPlayers = 0,
+                PlayerTtl = 10000        // Wait a few seconds in pour the Creator.
+            };
+
+            OpJoinOrCreateRoom(roomName, 0, roomOpts);
+        }
+
+        /// <summary> Ask to the server lat time user do coonnect. </summary>
+        private void OpAskLastLoginMode()
+        {
+            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier } };
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.GetLastLoginMode, parameters, true);
+        }
+
+        /// <summary> Get a list of photon lutari Game. </summary>
+        public void OpGetListBind()
+        {
+            var parameters = new Dictionary<byte, object>();
+
+            KGFDebug.LogInfo("opGetListBind ", KGFCategories.PartyLogique);
+            loadBalancingPeer.OpCustom((byte)OperationCode.GetListBinds, parameters, true);
+        }
+
+        /// <summary> Change l'avatar du joueur. </summary>
+        public void OpSetAvatarId()
+        {
+            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.AvatarID, Player.PlayerProperties.AvatarID } };
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.SetAvatarId, parameters, true);
+        }
+
+        /// <summary> The operation drop. </summary>
+        public void OpDrop()
+        {
+            var parameters = new Dictionary<byte, object>();
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.Drop, parameters, true);
+        }
+
+        /// <summary> The operation call. </summary>
+        public void OpCall()
+        {
+            var parameters = new Dictionary<byte, object>();
+            loadBalancingPeer.OpCustom((byte)OperationCode.Call, parameters, true);
+        }
+
+        /// <summary> The operation change name. </summary>
+        public void OpSetName()
+        {
+            var parameters = new Dictionary<byte, object>
+                {
+                    { (byte)ParameterCode.FirstName, Player.PlayerProperties.FirstName },
+                    { (byte)ParameterCode.NameChanged, Player.PlayerProperties.NameChanged }
+                };
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.SetPlayerName, parameters, true);
+        }
+
+        /// <summary> The operation set player position. </summary>
+        /// <param name="position">  Position from 0 to 8 not 9 </param>
+        public void OpSetPosition(short position, bool autoSit, long gameAmount = 0, Action<bool> callBack = null) 
+        {
+            _callBackOpSetPosition = callBack;
+            // Position -1 means standing up. It decides whether the response gives chips back or
+            // takes them from the store inventory.
+            _wantGetUp = position == -1;
+
+            // The amount is computed and stored before the request is sent because
+            // HandleOperationSetPosition applies it only when the response arrives. A second call
+            // before that response overwrites the amount, the get-up flag and the callback.
+            _gameAmount = CalcSetPositionAmount(position, (int)gameAmount);
+            var parameters = new Dictionary<byte, object>
+                                 {
+                                     { (byte)ParameterCode.SitAuto, autoSit },
+                                     { (byte)ParameterCode.GameAmount, gameAmount }
+                                 };
+
+            // With autoSit the server picks the seat, so no position is sent.
+            if (!autoSit)
+            {
+                parameters.Add((byte)ParameterCode.Position, position);
+            }
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.SetPosition, parameters, true);
+        }
+
+        public void OpBuy(string itemId, Dictionary<string, string> extra)
+        {
+            var parameters = new Dictionary<byte, object>
+                {
+                    { (byte)ParameterCode.ItemId, itemId },
+                    { (byte)ParameterCode.Extra, extra },
+                };
+
+            loadBalancingPeer.OpCustom((byte)OperationCode.Buy, parameters, true);
+        }
+
+        /// <summary>
+        /// Works out the chip amount that the SetPosition response will later give back or take
+        /// from the local store inventory. In Sng it is the player's current GameAmount when
+        /// standing up (position -1), else the buy-in passed in. In other game types it is the sum
+        /// of the big and small blind of the current cave when sitting, and 0 when standing up, so
+        /// nothing is refunded.
+        /// </summary>
+        private int CalcSetPositionAmount(short position, int gameAmount)
+        {
+            var caves = ListBinds.Instance.ListeCave;
+            int amount = 0;
+
+            if (PartyManager.GameProperty.GameType == GameType.Sng)
+            {
+                if (position == -1)
+                {
+                    // Hors jeux on lui rend son gameAmount invesestie dans la partie.
+                    amount = (int)Player.BasePlayer.GameAmount;
+                }
+                else
+                {
+                    // Mise dans le jeux
+                    amount = gameAmount;
+                }
+            }
+            else
+            {
+                if (caves != null && position != -1)
+                {
+                    // Takes the first cave whose CaveId matches the game property. If none
+                    // matches, Value is null and the indexer on the next line throws.
+                    var listBindEntryToModify = ListBinds.Instance.ListeCave.FirstOrDefault(
+                        pair => (int)pair.Value[(byte)ParameterCode.CaveId] == PartyManager.GameProperty.CaveId).Value;
+
+                    // The blinds are stored as long and summed before the cast to int, so a sum
+                    // above int.MaxValue does not fit in the returned amount. Example: big blind
+                    // 200 plus small blind 100 gives an amount of 300.
+                    amount = (int)((long)listBindEntryToModify[(byte)ParameterCode.BigBlind] + (long)listBindEntryToModify[(byte)ParameterCode.SmallBlind]);
+                }
+
+                if (position == -1)
+                {
+                    // Hors Jeux on lui rend aucun argent.
+                    amount = 0;
+                }
+            }
+
+            return amount;
+        }
+
+        public void OpRaise(long betAmount)
+        {
+            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.BetAmount, betAmount } };
+            loadBalancingPeer.OpCustom((byte)OperationCode.Raise, parameters, true);
+        }
+        #endregion
+
+        #region Implemented Interfaces
+
+        #region IPhotonPeerListener
+        public override void OnEvent(EventData photonEvent)
+        {
+            // The base class runs first, so room and player state are up to date before the poker
+            // handlers read CurrentRoom.
+            base.OnEvent(photonEvent);
+
+            try
+            {
+                KGFDebug.LogInfo(photonEvent.ToStringFull(), KGFCategories.Photon);
+            }
+            catch (Exception)
+            {
+                KGFDebug.LogInfo(string.Format("Event={0}", photonEvent.Code), KGFCategories.Photon);
+            }
+
+            switch (photonEvent.Code)
+            {
+                case (byte)EventCode.JoinnedGame:
+                    
+                    KGFDebug.LogInfo("EventCode.JoinnedGame ", KGFCategories.PartyLogique);
+                    PartyManager.GameProperty.BindID = (int)photonEvent[(byte)ParameterCode.BindId];
+                    PartyManager.GameProperty.CaveId = (int)photonEvent[(byte)ParameterCode.CaveId];
+                    // The game type arrives as a byte and is widened to int before the cast to the
+                    // enum.
+                    PartyManager.GameProperty.GameType = (GameType)(int)(byte)photonEvent[(byte)ParameterCode.GameType];
+
+                    OpJoinOrCreateRoom((string)photonEvent[(byte)ParameterCode.RoomName]);
+                    break;
+                case (byte)EventCode.LeaveGameEvent:
+                    HandleLeaveEvent(photonEvent);
+                    break;
+                case (byte)EventCode.JoinGameEvent:
+                    HandleJoinEvent(photonEvent);
+                    break;
+                case (byte)EventCode.StartHandEvent:
+                    HandleStartHandEvent(photonEvent);
+                    break;
+                case (byte)EventCode.RoundEvent:
+                    HandleRoomStatusChangeEvent(photonEvent);
+                    break;
+                case (byte)EventCode.WinEvent:
+                    HandleWinEvent(photonEvent);
+                    break;
+                case (byte)EventCode.TournamentWinEvent:
+                    HandleTournamentWin(photonEvent);
+                    break;
+                case (byte)EventCode.MoneyToPotEvent:
+                    HandleMoneyToPot(photonEvent);
+                    break;
+                case (byte)EventCode.PlayerPropertiesEvent:
+                    HandlePlayerPropertiesEvent(photonEvent);
+                    break;
+                case (byte)EventCode.PlayerOperationEvent:
+                    HandlePlayerOperationEvent(photonEvent);
+                    break;
+                case (byte)EventCode.UpdateStoreEvent:
+                    OpGetStore();
+                    break;
+            }
+
+            // Runs after every event, including codes with no handler here.
+            UpdateGameUI();
+        }
+
+        private void HandlePlayerOperationEvent(EventData photonEvent)
+        {
+            var gameOperationType = (GameOperationType)(byte)photonEvent.Parameters[(byte)ParameterCode.GameOperationType];
+            var isBigBet = (bool)photonEvent.Parameters[(byte)ParameterCode.BigBet];
+
+            if (!PartyManager.Mute)
+            {
+                switch (gameOperationType)
+                {
+                    case GameOperationType.Drop:
+                        PokerSoundManager.Instance.SoundBehaviour.PlayDrop();
+                        break;
+                    case GameOperationType.Check:
+                        PokerSoundManager.Instance.SoundBehaviour.PlayCheck();
+                        break;
+                    case GameOperationType.Call:
+                    case GameOperationType.Raise:
+                        if (isBigBet)
+                        {
+                            PokerSoundManager.Instance.SoundBehaviour.PlayBigMoney();
+                        }
+                        else
+                        {
+                            PokerSoundManager.Instance.SoundBehaviour.PlayOneMoney();
+                        }
+
+                        break;
+                }
+            }
+        }
+
+        private void HandlePlayerPropertiesEvent(EventData photonEvent)
+        {
+            var playersProperties = ((PlayersProperties) photonEvent.Parameters[(byte) ParameterCode.PlayersProperties]).ThePlayersProperties;
+
+            foreach (DictionaryEntry playerProperty in playersProperties)
+            {
+                // Each key must be an actor number already in the current room. An unknown key
+                // throws.
+                var pokerPlayer = (PokerPlayer)CurrentRoom.Players[(int)playerProperty.Key];
+                pokerPlayer.PlayerProperties = (PlayerProperties)playerProperty.Value;
+                pokerPlayer.CalculateSprite();
+            }
+
+            ApplicationManager.Instance.PropagatePlayerProperty(PartyManager);
+        }
+
+        private void HandleMoneyToPot(EventData photonEvent)
+        {
+            RoomManager.MoneyToPot((int[])photonEvent.Parameters[(byte)ParameterCode.MoneyToPot]);
+        }
+
+        private void HandleTournamentWin(EventData photonEvent)
+        {
+            RoomManager.TournamentWin((int)photonEvent.Parameters[(byte)ParameterCode.Position], (long)photonEvent.Parameters[(byte)ParameterCode.Money]);
+            // The tournament prize goes into the local chip inventory. The long is cast to int
+            // here, so a larger prize does not fit.
+            StoreInventory.GiveItem(CurrencyConst.Chip, (int)(long)photonEvent.Parameters[(byte)ParameterCode.Money]);
+        }
+
+        private void HandleWinEvent(EventData eventData)
+        {
+            var cardOperation = ((Winners)eventData.Parameters[(byte)ParameterCode.WinnersId]).WinnersId;
+            var dict = cardOperation.Cast<DictionaryEntry>().ToDictionary(kvp => (int)kvp.Key, kvp => (int[])kvp.Value);
+            RoomManager.Winner(dict, (int)eventData.Parameters[(byte)ParameterCode.CardsAssociation]);
+
+            var players = ((PlayersCards)eventData.Parameters[(byte)ParameterCode.PlayersCard]).PlayersCard;
+
+            // The local player is skipped because its cards were already set at the start of the
+            // hand. Other players with no entry in the payload have their cards hidden.
+            foreach (var sitted in CurrentRoom.Players.Where(pair => pair.Key != Player.ID))
+            {
+                var remotePlayer = (PokerPlayer)sitted.Value;
+                if (players.ContainsKey(remotePlayer.ID))
+                {
+                    // Each entry holds at least two card numbers. A number not in CardMapping
+                    // gives a null card.
+                    var card0 = ((byte[])players[remotePlayer.ID])[0];
+                    var card1 = ((byte[])players[remotePlayer.ID])[1];
+                    remotePlayer.Card0 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card0);
+                    remotePlayer.Card1 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card1);
+                }
+                else
+                {
+                    remotePlayer.Card0 = null;
+                    remotePlayer.Card1 = null;
+                }
+            }
+        }
+
+        private void HandleRoomStatusChangeEvent(EventData photonEvent)
+        {
+            object[] basePlayersArray;
+
+            basePlayersArray = (object[])photonEvent.Parameters[(byte)ParameterCode.BasePlayers];
+
+            RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
+
+            RoomManager.BaseGame = (BaseGame)photonEvent.Parameters[(byte)ParameterCode.BaseGame];
+
+            RoomManager.PrepareTurnUI();
+
+            // One of the cards discovery to all players
+            RoomManager.Card0 = CardMapping.CardsList.FirstOrDefault(el => el.Number == RoomManager.BaseGame.Card0);
+            RoomManager.Card1 = CardMapping.CardsList.FirstOrDefault(el => el.Number == RoomManager.BaseGame.Card1);
+            RoomManager.Card2 = CardMapping.CardsList.FirstOrDefault(el => el.Number == RoomManager.BaseGame.Card2);
+            RoomManager.Card3 = CardMapping.CardsList.FirstOrDefault(el => el.Number == RoomManager.BaseGame.Card3);
+            RoomManager.Card4 = CardMapping.CardsList.FirstOrDefault(el => el.Number == RoomManager.BaseGame.Card4);
+        }
+
+        private void UpdateGameUI()
+        {
+            // Nothing is updated outside a room. Inside a room the button object is assumed to
+            // exist, while RoomGameObject may be null.
+            if (this.CurrentRoom != null)
+            {
+                foreach (var content in this.CurrentRoom.Players)
+                {
+                    var player = content.Value as PokerPlayer;
+
+                    if (player != null)
+                    {
+                        player.UpdateFromBasePlayer();
+                    }
+                }
+
+                if (PartyManager.RoomGameObject != null)
+                {
+                    PartyManager.RoomGameObject.GetComponent<GameBehavior>().UpdateUI();
+                }
+
+                PartyManager.ButtonGameObject.GetComponent<PartyButtonBehavior>().UpdateUI();
+            }
+        }
+
+        private void HandleStartHandEvent(EventData eventData)
+        {
+            // The table state is applied first. Then all hole cards are cleared before the local
+            // player's two new cards are set, so cards from the last hand never stay shown.
+            HandleRoomStatusChangeEvent(eventData);
+
+            foreach (var content in CurrentRoom.Players)
+            {
+                var player = (PokerPlayer)content.Value;
+                player.Card0 = null;
+                player.Card1 = null;
+            }
+
+            byte card0 = (byte)eventData.Parameters[(byte)ParameterCode.Card0];
+            byte card1 = (byte)eventData.Parameters[(byte)ParameterCode.Card1];
+            this.Player.Card0 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card0);
+            this.Player.Card1 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card1);
+            RoomManager.DistributeCard();
+        }
+
+        public PokerPlayer FindPlayerByPosition(short position)
+        {
+            // The cast on .Value throws if no player sits at that position, because FirstOrDefault
+            // then gives a null Value.
+            return (PokerPlayer)Player.RoomReference.Players.FirstOrDefault(el => ((PokerPlayer)el.Value).BasePlayer.Position == position).Value;
+        }
+
+        private void HandleJoinEvent(EventData eventData)
+        {
+            ExitGames.Client.Photon.LoadBalancing.Player playerJoinning;
+            int playerId = (int)eventData.Parameters[(byte)ParameterCode.UserId];
+            if (LocalPlayer.RoomReference.Players.TryGetValue((int)playerId, out playerJoinning))
+            {
+            }
+        }
+
+        private void HandleLeaveEvent(EventData eventData)
+        {
+        }
+
+        /// <summary> Status pertinant pour l'utilsateur des retour de photon. </summary>
+        public override void OnStatusChanged(StatusCode statusCode)
+        {
+            base.OnStatusChanged(statusCode);
+
+            switch (statusCode)
+            {
+                case StatusCode.ExceptionOnConnect:
+                case StatusCode.Exception:
+                case StatusCode.ExceptionOnReceive:
+                case StatusCode.TimeoutDisconnect:
+                case StatusCode.DisconnectByServerUserLimit:
+                    KGFDebug.LogError(string.Format("Serveur status Disconnect statusCode={0}", statusCode), KGFCategories.Photon);
+                    PartyManager.OnConnectError(false);
+                    break;
+
+                // Only this status passes true to OnConnectError. The other connection failures
+                // above pass false.
+                case StatusCode.SecurityExceptionOnConnect:   //// Not accessible
+                    KGFDebug.LogError(string.Format("Serveur status Disconnect statusCode={0}", statusCode), KGFCategories.Photon);
+                    PartyManager.OnConnectError(true);
+                    break;
+
+                case StatusCode.DisconnectByServer:
+                    KGFDebug.LogError(string.Format("Serveur status Disconnect statusCode={0}", statusCode), KGFCategories.Photon);
+                    // A disconnect by the server starts a new connection at once.
+                    this.Connect();
+                    break;
+
+                case StatusCode.Connect:
+                    if (IsConnectTo == ServerType.Master)
+                    {
+                        // With AutoLogin the server is first asked for the login mode last used on
+                        // this device, and LoginAction runs once the response comes back.
+                        if (AutoLogin)
+                        {
+                            OpAskLastLoginMode();
+                        }
+                        else
+                        {
+                            LoginAction();
+                        }
+                    }
+
+                    break;
+            }
+
+            // Any status that leaves the peer disconnected clears the logged-in state.
+            if (loadBalancingPeer.PeerState == PeerStateValue.Disconnected)
+            {
+                Player.IsLogInMode = LoginMode.NoLogin;
+            }
+        }
+
+        #region LoginAction
+
+        /// <summary> Logint the user regargin his saving state. </summary>
+        internal void LoginAction()
+        {
+            // NoLogin goes to the login screen. Facebook logs in through the SDK for the global or
+            // the current party. Lite logs in to the master directly. Any other mode does nothing.
+            switch (Player.LoginMode)
+            {
+                case LoginMode.NoLogin:
+                    ApplicationManager.Instance.GotoLoginScreen();
+                    break;
+                case LoginMode.Facebook:
+                    if (PartyManager == ApplicationManager.Instance.GlobalPartyManager)
+                    {
+                        ApplicationManager.Instance.Facebook.LoginFaceBookGlobalParty();    
+                    }
+                    else
+                    {
+                        ApplicationManager.Instance.Facebook.LoginFaceBookParty(PartyManager);
+                    }
+
+                    break;
+                case LoginMode.Lite:
+                    OpLoginMaster();
+                    break;
+            }
+        }
+
+        #endregion LoginAction
+        #endregion
+        #endregion
+
+        #region Fields
+        private IPartyManager _partyManager;
+        /// <summary>
+        /// The chip amount to apply when the next SetPosition response arrives.
+        /// </summary>
+        private int _gameAmount;
+        private bool _wantGetUp;
+        private Action<bool> _callBackOpSetPosition;
+        #endregion
+    }
+}

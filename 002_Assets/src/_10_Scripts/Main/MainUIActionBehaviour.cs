@@ -1,0 +1,100 @@
+using System;
+using Assets._10_Scripts.Buisness;
+using Assets._10_Scripts.Buisness.Interface;
+using Assets.Scripts.Utils;
+using ClientServerCommuns.Enums;
+using UnityEngine;
+
+namespace Assets._10_Scripts.Main
+{
+    /// <summary>
+    /// Lobby actions that open the stake, tournament and private-game dialogs or start a game
+    /// directly.
+    /// </summary>
+    public class MainUIActionBehaviour : MonoBehaviour
+    {
+        public UnityEngine.GameObject PrivatePartyDialoguePrefab;
+        public UnityEngine.GameObject BindsDialoguePrefab;
+        public UnityEngine.GameObject CaveDialoguePrefab;
+        private IPartyManager _partyManager;
+
+        public IPartyManager PartyManager
+        {
+            get { return _partyManager; }
+            set { _partyManager = value; }
+        }
+
+        public void OnButtonShowBindDialogueClick()
+        {
+            ShowBindDialogue(false);
+        }
+
+        /// <summary>
+        /// The stake dialog may risk a fifth of the global amount; the slider lists only stakes
+        /// whose value under code 255 is at most that fifth.
+        /// </summary>
+        public void ShowBindDialogue(Boolean privateParty)
+        {
+            var GameObject = (GameObject) UnityEngine.Object.Instantiate(BindsDialoguePrefab);
+            GameObject.GetComponent<RectTransform>()
+                .SetParentFullSizeStrech(GetComponent<RectTransform>());
+            GameObject.GetComponent<DialogueBindsBehavior>().PartyManager = _partyManager;
+            GameObject.GetComponent<DialogueBindsBehavior>().PrivateParty = privateParty;
+            if (
+                !GameObject.GetComponent<DialogueBindsBehavior>()
+                    .InitSlideBar(ListBinds.Instance.ListeBind,
+                        (BindElementCode) 255, 0.0025f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount/5))
+            {
+                // When no stake is affordable the dialog is removed right after creation and an
+                // insufficient-funds message is shown.
+                Destroy(GameObject);
+                MessageBox.Show(I2.Loc.ScriptLocalization.Get(I2TranslationConst.InsuffisanteAmount), I2.Loc.ScriptLocalization.Get(I2TranslationConst.Error), null, MessageBoxButtons.OK);
+            }
+        }
+
+        public void OnButtonPlayEnterClick()
+        {
+            PartyManager.Play(false, true, GameType.Normal, 0, 0,null);
+        }
+        public void OnButtonShowTournamenentDialogueClick()
+        {
+            ShowTournamenentDialogue(false);
+        }
+
+        /// <summary>
+        /// Same flow as the stake dialog, but code 245 is compared with the whole global amount and
+        /// the preselection target is a quarter of it.
+        /// </summary>
+        public void ShowTournamenentDialogue(Boolean privateParty)
+        {
+            var GameObject = (GameObject)UnityEngine.Object.Instantiate(CaveDialoguePrefab);
+            GameObject.GetComponent<RectTransform>()
+                .SetParentFullSizeStrech(GetComponent<RectTransform>());
+            GameObject.GetComponent<DialogueCaveBehavior>().PartyManager = _partyManager;
+            GameObject.GetComponent<DialogueCaveBehavior>().PrivateParty = privateParty;
+            if (!GameObject.GetComponent<DialogueCaveBehavior>()
+                    .InitSlideBar(ListBinds.Instance.ListeCave,
+                        (BindElementCode)245, 0.25f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount))
+            {
+                Destroy(GameObject);
+                MessageBox.Show(I2.Loc.ScriptLocalization.Get(I2TranslationConst.InsuffisanteAmount), I2.Loc.ScriptLocalization.Get(I2TranslationConst.Error), null, MessageBoxButtons.OK);
+            }
+        }
+
+        public void OnButtonShowPrivateClick()
+        {
+            // The private flag is set on the shared game properties before the dialog opens.
+            PartyManager.GameProperty.Private = true;
+            var GameObject = (GameObject)UnityEngine.Object.Instantiate(PrivatePartyDialoguePrefab);
+            GameObject.GetComponent<RectTransform>()
+                .SetParentFullSizeStrech(GetComponent<RectTransform>());
+            GameObject.GetComponent<DialoguePrivateBehavior>().MainUIActionBehaviour = GetComponent<MainUIActionBehaviour>();
+            GameObject.GetComponent<DialoguePrivateBehavior>().PartyManager = PartyManager;
+        }
+
+        public void OnButtonTournamenentEnterClick()
+        {
+            PartyManager.Play(false, true, GameType.Tournament, 0, 0,null);
+        }
+    }
+}
