@@ -11,6 +11,7 @@ namespace Assets._10_Scripts.Buisness
     using Assets.Scripts.Utils;
 
     using ClientServerCommuns;
+    using ClientServerCommuns.Code;
     using ClientServerCommuns.Enums;
     using ClientServerCommuns.Serializable;
 
@@ -19,13 +20,10 @@ namespace Assets._10_Scripts.Buisness
 
     using I2.Loc;
 
-    using Player_TDS;
-
     using Soomla.Store;
 
     using UnityEngine;
     using Assets._10_Scripts.Room;
-    using Assets._10_Scripts.Utils;
     using Assets._10_Scripts.Buisness.Interface;
 
     using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -38,15 +36,15 @@ namespace Assets._10_Scripts.Buisness
             // Registers the custom serializable types with Photon once per AppDomain, before any
             // client exists. Each type code must be unique and match the server, or these types
             // cannot be sent or read.
-            PhotonPeer.RegisterType(typeof(BasePlayer), (byte)EventCostumType.BasePlayer, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(BaseGame), (byte)EventCostumType.BaseGame, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(Winners), (byte)EventCostumType.WinnersId, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(PlayersCards), (byte)EventCostumType.PlayersCard, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(CustomGameProperties), (byte)EventCostumType.CustomGameProperties, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(PlayerProperties), (byte)EventCostumType.PlayerProperties, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(PlayersProperties), (byte)EventCostumType.PlayersProperties, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(PokerVirtualCurrencyPack), (byte)EventCostumType.PokerVirtualCurrencyPack, Serializer.Serialize, Serializer.Deserialize);
-            PhotonPeer.RegisterType(typeof(Currency), (byte)EventCostumType.Currency, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(BasePlayer), (byte)CustomTypeCode.ActivePlayer, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(BaseGame), (byte)CustomTypeCode.BaseGame, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(Winners), (byte)CustomTypeCode.Winners, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayersCards), (byte)CustomTypeCode.PlayersCards, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(CustomGameProperties), (byte)CustomTypeCode.GameProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayerProperties), (byte)CustomTypeCode.PlayerProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PlayersProperties), (byte)CustomTypeCode.PlayersProperties, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(PokerVirtualCurrencyPack), (byte)CustomTypeCode.PokerVirtualCurrencyPack, Serializer.Serialize, Serializer.Deserialize);
+            PhotonPeer.RegisterType(typeof(Currency), (byte)CustomTypeCode.Currency, Serializer.Serialize, Serializer.Deserialize);
         }
 
         public Client(IPartyManager partyManager, RoomManager roomManager)
@@ -189,7 +187,7 @@ namespace Assets._10_Scripts.Buisness
         private void HandleOperationSetPosition(OperationResponse operationResponse)
         {
             // Trap Money is need
-            if (operationResponse.ReturnCode == (short)ErrorCode.ImpossibleLoadAccount)
+            if (operationResponse.ReturnCode == (short)PokerErrorCode.InsuffisanteAmount)
             {
                 RoomManager.InsufisantAmount();
             }
@@ -242,7 +240,7 @@ namespace Assets._10_Scripts.Buisness
         private void HandleLoginGame(OperationResponse operationResponse)
         {
             PokerPlayer appUser = LocalPlayer;
-            if (operationResponse.ReturnCode == (short)ErrorCode.Ok)
+            if (operationResponse.ReturnCode == (short)PokerErrorCode.Ok)
             {
                 appUser.IsLogInMode = appUser.LoginMode;
                 KGFDebug.LogInfo("Log on game", KGFCategories.PartyLogique);
@@ -252,19 +250,19 @@ namespace Assets._10_Scripts.Buisness
 
                 // The casts assume the server always sends these parameters with these types. A
                 // missing key or a wrong type throws.
-                basePlayersArray = (object[])operationResponse.Parameters[(byte)ParameterCode.BasePlayers];
+                basePlayersArray = (object[])operationResponse.Parameters[(byte)PokerEventParameterCode.BasePlayers];
 
                 RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
 
-                RoomManager.BaseGame = (BaseGame)operationResponse.Parameters[(byte)ParameterCode.BaseGame];
+                RoomManager.BaseGame = (BaseGame)operationResponse.Parameters[(byte)PokerEventParameterCode.BaseGame];
 
-                PartyManager.GameProperty = (CustomGameProperties)operationResponse.Parameters[(byte)ParameterCode.CustomGameProperty];
+                PartyManager.GameProperty = (CustomGameProperties)operationResponse.Parameters[(byte)PokerEventParameterCode.CustomGameProperty];
 
                 UpdateGameUI();
             }
             else
             {
-                if (operationResponse.ReturnCode == (short)ErrorCode.PlayerAlreadyInRoom)
+                if (operationResponse.ReturnCode == (short)PokerErrorCode.PlayerAlreradyInRoom)
                 {
                     var message = ScriptLocalization.Get(I2TranslationConst.PlayerAlreadyInRoom);
                     MessageBox.Show(message, null, null, MessageBoxButtons.OK);
@@ -283,7 +281,7 @@ namespace Assets._10_Scripts.Buisness
         {
             // NoRandomMatchFound is not treated as an error. The client waits, and a later
             // JoinnedGame event brings the room to join.
-            if (operationResponse.ReturnCode == (short)ErrorCode.NoRandomMatchFound)
+            if (operationResponse.ReturnCode == (short)PokerErrorCode.NoMatchFound)
             {
                 KGFDebug.LogInfo("HandleOperationFindGame WaitForRoomInWaitEvent", KGFCategories.PartyLogique);
                 return;
@@ -300,41 +298,41 @@ namespace Assets._10_Scripts.Buisness
 
                 // BindId and CaveId are stored before the room is joined, so the room properties
                 // sent in OpJoinOrCreateRoom hold the server's choice.
-                PartyManager.GameProperty.BindID = (int)operationResponse[(byte)ParameterCode.BindId];
+                PartyManager.GameProperty.BindID = (int)operationResponse[(byte)PokerEventParameterCode.BindId];
 
-                PartyManager.GameProperty.CaveId = (int)operationResponse[(byte)ParameterCode.CaveId];
-                OpJoinOrCreateRoom((string)operationResponse[(byte)ParameterCode.RoomName]);
+                PartyManager.GameProperty.CaveId = (int)operationResponse[(byte)PokerEventParameterCode.CaveId];
+                OpJoinOrCreateRoom((string)operationResponse[(byte)PokerEventParameterCode.GameId]);
             }
         }
 
         private void HandleGetStore(OperationResponse operationResponse)
         {
-            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            if (operationResponse.ReturnCode != (short)PokerErrorCode.Ok)
             {
                 PartyManager.OnConnectError(false);
                 OperationError(operationResponse);
             }
             else
             {
-                var currencys = ((Currency[]) operationResponse[(byte)ParameterCode.CurencyPacks]).ToList();
-                var nbRoundPerTournamentSitNGo = (int) operationResponse[(byte) ParameterCode.NbRoundPerTournamentSitNGo];
-                var virtualCurrencyPack = ((PokerVirtualCurrencyPack[]) operationResponse[(byte) ParameterCode.VirtualCurrencyPacks]).ToList();
+                var currencys = ((Currency[]) operationResponse[(byte)PokerEventParameterCode.CurencyPacks]).ToList();
+                var nbRoundPerTournamentSitNGo = (int) operationResponse[(byte) PokerEventParameterCode.NbRoundPerTournamentSitNGo];
+                var virtualCurrencyPack = ((PokerVirtualCurrencyPack[]) operationResponse[(byte) PokerEventParameterCode.VirtualCurrencyPacks]).ToList();
                 PokerStore.Instance.Init(currencys, virtualCurrencyPack, nbRoundPerTournamentSitNGo);
             }
         }
 
         private void HandleGetListBinds(OperationResponse operationResponse)
         {
-            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            if (operationResponse.ReturnCode != (short)PokerErrorCode.Ok)
             {
                 PartyManager.OnConnectError(false);
                 OperationError(operationResponse);
             }
             else
             {
-                ListBinds.Instance.OnListBindReceived((Hashtable)operationResponse[(byte)ParameterCode.ListBind]);
-                ListBinds.Instance.OnListCaveReceived((Hashtable)operationResponse[(byte)ParameterCode.ListCave]);
-                ListBinds.Instance.GainPerCent = (double[])operationResponse[(byte)ParameterCode.GainRate];
+                ListBinds.Instance.OnListBindReceived((Hashtable)operationResponse[(byte)PokerEventParameterCode.ListBind]);
+                ListBinds.Instance.OnListCaveReceived((Hashtable)operationResponse[(byte)PokerEventParameterCode.ListCave]);
+                ListBinds.Instance.GainPerCent = (double[])operationResponse[(byte)PokerEventParameterCode.GainRate];
             }
         }
 
@@ -368,15 +366,15 @@ namespace Assets._10_Scripts.Buisness
                     OpGetStore();
 
                     string[][] messages = null;
-                    if (operationResponse.Parameters.ContainsKey((byte)ParameterCode.Messages))
+                    if (operationResponse.Parameters.ContainsKey((byte)PokerEventParameterCode.Messages))
                     {
-                        messages = (string[][])operationResponse.Parameters[(byte)ParameterCode.Messages];
+                        messages = (string[][])operationResponse.Parameters[(byte)PokerEventParameterCode.Messages];
                     }
 
                     string[][] gifts = null;
-                    if (operationResponse.Parameters.ContainsKey((byte)ParameterCode.Gifts))
+                    if (operationResponse.Parameters.ContainsKey((byte)PokerEventParameterCode.Gifts))
                     {
-                        gifts = (string[][])operationResponse.Parameters[(byte)ParameterCode.Gifts];
+                        gifts = (string[][])operationResponse.Parameters[(byte)PokerEventParameterCode.Gifts];
                     }
 
                     // Messages are shown first and then the gifts, one box after another, each
@@ -392,7 +390,7 @@ namespace Assets._10_Scripts.Buisness
                 }
                 #endregion
 
-                LocalPlayer.PlayerProperties = (PlayerProperties)operationResponse.Parameters[(byte)ParameterCode.PlayerProperties];
+                LocalPlayer.PlayerProperties = (PlayerProperties)operationResponse.Parameters[(byte)PokerEventParameterCode.PlayerProperties];
                 LocalPlayer.CalculateSprite();
 
                 LocalPlayer.IsLogInMode = LocalPlayer.LoginMode;
@@ -444,7 +442,7 @@ namespace Assets._10_Scripts.Buisness
         private void HandleGetLastLoginMode(OperationResponse operationResponse)
         {
             PokerPlayer appUser = LocalPlayer;
-            if (operationResponse.ReturnCode != (short)ErrorCode.Ok)
+            if (operationResponse.ReturnCode != (short)PokerErrorCode.Ok)
             {
                 PartyManager.OnConnectError(false);
                 OperationError(operationResponse);
@@ -453,7 +451,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 // The login mode arrives as a byte and is cast to LoginMode. LoginAction then acts
                 // on it.
-                appUser.LoginMode = (LoginMode)(byte)operationResponse.Parameters[(byte)ParameterCode.LoginMode];
+                appUser.LoginMode = (LoginMode)(byte)operationResponse.Parameters[(byte)PokerEventParameterCode.LoginMode];
                 LoginAction();
             }
         }
@@ -487,10 +485,10 @@ namespace Assets._10_Scripts.Buisness
             LocalPlayer.PlayerProperties.FacebookId = ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.PlayerProperties.FacebookId;
             var parameters = new Dictionary<byte, object>
                 {
-                  { (byte)ParameterCode.LoginMode, (byte)LocalPlayer.LoginMode },
-                  { (byte)ParameterCode.FaceBookId, LocalPlayer.PlayerProperties.FacebookId },
-                  { (byte)ParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier },
-                  { (byte)ParameterCode.GetMessages, (ApplicationManager.Instance.GlobalPartyManager == PartyManager) }
+                  { (byte)PokerEventParameterCode.LoginMode, (byte)LocalPlayer.LoginMode },
+                  { (byte)PokerEventParameterCode.FaceBookId, LocalPlayer.PlayerProperties.FacebookId },
+                  { (byte)PokerEventParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier },
+                  { (byte)PokerEventParameterCode.GetMessages, (ApplicationManager.Instance.GlobalPartyManager == PartyManager) }
                 };
 
             loadBalancingPeer.OpCustom((byte)OperationCode.Login, parameters, true);
@@ -516,8 +514,8 @@ namespace Assets._10_Scripts.Buisness
 
             var operationParameters = new Dictionary<byte, object>
                 {
-                    { (byte)ParameterCode.GameType, (byte)(int)base.PartyManager.GameProperty.GameType },
-                    { (byte)ParameterCode.CustomProperty, parameters }
+                    { (byte)PokerEventParameterCode.GameType, (byte)(int)base.PartyManager.GameProperty.GameType },
+                    { (byte)PokerEventParameterCode.CustomProperty, parameters }
                 };
 
             KGFDebug.LogInfo("OpFindGame ", KGFCategories.PartyLogique);
@@ -548,8 +546,8 @@ namespace Assets._10_Scripts.Buisness
             // call into the game server
             var parameters = new Dictionary<byte, object>
                                  {
-                                     { (byte)ParameterCode.ActorNumber, pokerPlayer.PlayerProperties.PokerUserId },
-                                     { (byte)ParameterCode.FaceBookId, pokerPlayer.PlayerProperties.FacebookId }
+                                     { (byte)PokerEventParameterCode.ActorNumber, pokerPlayer.PlayerProperties.PokerUserId },
+                                     { (byte)PokerEventParameterCode.FaceBookId, pokerPlayer.PlayerProperties.FacebookId }
                                  };
 
             KGFDebug.LogInfo("opPlayerLogin ", KGFCategories.PartyLogique);
@@ -580,7 +578,7 @@ namespace Assets._10_Scripts.Buisness
         /// <summary> Ask to the server lat time user do coonnect. </summary>
         private void OpAskLastLoginMode()
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier } };
+            var parameters = new Dictionary<byte, object> { { (byte)PokerEventParameterCode.DeviceId, ApplicationManager.Instance.DeviceUniqueIdentifier } };
 
             loadBalancingPeer.OpCustom((byte)OperationCode.GetLastLoginMode, parameters, true);
         }
@@ -597,7 +595,7 @@ namespace Assets._10_Scripts.Buisness
         /// <summary> Change l'avatar du joueur. </summary>
         public void OpSetAvatarId()
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.AvatarID, Player.PlayerProperties.AvatarID } };
+            var parameters = new Dictionary<byte, object> { { (byte)PokerEventParameterCode.AvatarID, Player.PlayerProperties.AvatarID } };
 
             loadBalancingPeer.OpCustom((byte)OperationCode.SetAvatarId, parameters, true);
         }
@@ -622,8 +620,8 @@ namespace Assets._10_Scripts.Buisness
         {
             var parameters = new Dictionary<byte, object>
                 {
-                    { (byte)ParameterCode.FirstName, Player.PlayerProperties.FirstName },
-                    { (byte)ParameterCode.NameChanged, Player.PlayerProperties.NameChanged }
+                    { (byte)PokerEventParameterCode.FirstName, Player.PlayerProperties.FirstName },
+                    { (byte)PokerEventParameterCode.NameChanged, Player.PlayerProperties.NameChanged }
                 };
 
             loadBalancingPeer.OpCustom((byte)OperationCode.SetPlayerName, parameters, true);
@@ -644,14 +642,14 @@ namespace Assets._10_Scripts.Buisness
             _gameAmount = CalcSetPositionAmount(position, (int)gameAmount);
             var parameters = new Dictionary<byte, object>
                                  {
-                                     { (byte)ParameterCode.SitAuto, autoSit },
-                                     { (byte)ParameterCode.GameAmount, gameAmount }
+                                     { (byte)PokerEventParameterCode.SitAuto, autoSit },
+                                     { (byte)PokerEventParameterCode.GameAmount, gameAmount }
                                  };
 
             // With autoSit the server picks the seat, so no position is sent.
             if (!autoSit)
             {
-                parameters.Add((byte)ParameterCode.Position, position);
+                parameters.Add((byte)PokerEventParameterCode.Position, position);
             }
 
             loadBalancingPeer.OpCustom((byte)OperationCode.SetPosition, parameters, true);
@@ -661,8 +659,8 @@ namespace Assets._10_Scripts.Buisness
         {
             var parameters = new Dictionary<byte, object>
                 {
-                    { (byte)ParameterCode.ItemId, itemId },
-                    { (byte)ParameterCode.Extra, extra },
+                    { (byte)PokerEventParameterCode.ItemId, itemId },
+                    { (byte)PokerEventParameterCode.Extra, extra },
                 };
 
             loadBalancingPeer.OpCustom((byte)OperationCode.Buy, parameters, true);
@@ -700,12 +698,12 @@ namespace Assets._10_Scripts.Buisness
                     // Takes the first cave whose CaveId matches the game property. If none
                     // matches, Value is null and the indexer on the next line throws.
                     var listBindEntryToModify = ListBinds.Instance.ListeCave.FirstOrDefault(
-                        pair => (int)pair.Value[(byte)ParameterCode.CaveId] == PartyManager.GameProperty.CaveId).Value;
+                        pair => (int)pair.Value[(byte)BindElementCode.CaveId] == PartyManager.GameProperty.CaveId).Value;
 
-                    // The blinds are stored as long and summed before the cast to int, so a sum
-                    // above int.MaxValue does not fit in the returned amount. Example: big blind
-                    // 200 plus small blind 100 gives an amount of 300.
-                    amount = (int)((long)listBindEntryToModify[(byte)ParameterCode.BigBlind] + (long)listBindEntryToModify[(byte)ParameterCode.SmallBlind]);
+                    // The buy-in and the fee are stored as long and summed before the cast to int, so a sum
+                    // above int.MaxValue does not fit in the returned amount. Example: buy-in
+                    // 200 plus fee 100 gives an amount of 300.
+                    amount = (int)((long)listBindEntryToModify[(byte)BindElementCode.Cave] + (long)listBindEntryToModify[(byte)BindElementCode.Frais]);
                 }
 
                 if (position == -1)
@@ -720,7 +718,7 @@ namespace Assets._10_Scripts.Buisness
 
         public void OpRaise(long betAmount)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.BetAmount, betAmount } };
+            var parameters = new Dictionary<byte, object> { { (byte)PokerEventParameterCode.BetAmount, betAmount } };
             loadBalancingPeer.OpCustom((byte)OperationCode.Raise, parameters, true);
         }
         #endregion
@@ -745,45 +743,45 @@ namespace Assets._10_Scripts.Buisness
 
             switch (photonEvent.Code)
             {
-                case (byte)EventCode.JoinnedGame:
+                case (byte)EventCode.JoinOrCreateGame:
                     
                     KGFDebug.LogInfo("EventCode.JoinnedGame ", KGFCategories.PartyLogique);
-                    PartyManager.GameProperty.BindID = (int)photonEvent[(byte)ParameterCode.BindId];
-                    PartyManager.GameProperty.CaveId = (int)photonEvent[(byte)ParameterCode.CaveId];
+                    PartyManager.GameProperty.BindID = (int)photonEvent[(byte)PokerEventParameterCode.BindId];
+                    PartyManager.GameProperty.CaveId = (int)photonEvent[(byte)PokerEventParameterCode.CaveId];
                     // The game type arrives as a byte and is widened to int before the cast to the
                     // enum.
-                    PartyManager.GameProperty.GameType = (GameType)(int)(byte)photonEvent[(byte)ParameterCode.GameType];
+                    PartyManager.GameProperty.GameType = (GameType)(int)(byte)photonEvent[(byte)PokerEventParameterCode.GameType];
 
-                    OpJoinOrCreateRoom((string)photonEvent[(byte)ParameterCode.RoomName]);
+                    OpJoinOrCreateRoom((string)photonEvent[(byte)PokerEventParameterCode.GameId]);
                     break;
-                case (byte)EventCode.LeaveGameEvent:
+                case PhotonEventCode.Leave:
                     HandleLeaveEvent(photonEvent);
                     break;
-                case (byte)EventCode.JoinGameEvent:
+                case PhotonEventCode.Join:
                     HandleJoinEvent(photonEvent);
                     break;
-                case (byte)EventCode.StartHandEvent:
+                case (byte)EventCode.StartHand:
                     HandleStartHandEvent(photonEvent);
                     break;
-                case (byte)EventCode.RoundEvent:
+                case (byte)EventCode.RoomStatusChange:
                     HandleRoomStatusChangeEvent(photonEvent);
                     break;
                 case (byte)EventCode.WinEvent:
                     HandleWinEvent(photonEvent);
                     break;
-                case (byte)EventCode.TournamentWinEvent:
+                case (byte)EventCode.TournamentWinne:
                     HandleTournamentWin(photonEvent);
                     break;
-                case (byte)EventCode.MoneyToPotEvent:
+                case (byte)EventCode.MoneyToPot:
                     HandleMoneyToPot(photonEvent);
                     break;
-                case (byte)EventCode.PlayerPropertiesEvent:
+                case (byte)EventCode.PlayerProperties:
                     HandlePlayerPropertiesEvent(photonEvent);
                     break;
-                case (byte)EventCode.PlayerOperationEvent:
+                case (byte)EventCode.PlayerOperation:
                     HandlePlayerOperationEvent(photonEvent);
                     break;
-                case (byte)EventCode.UpdateStoreEvent:
+                case (byte)EventCode.RefreshStore:
                     OpGetStore();
                     break;
             }
@@ -794,8 +792,8 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandlePlayerOperationEvent(EventData photonEvent)
         {
-            var gameOperationType = (GameOperationType)(byte)photonEvent.Parameters[(byte)ParameterCode.GameOperationType];
-            var isBigBet = (bool)photonEvent.Parameters[(byte)ParameterCode.BigBet];
+            var gameOperationType = (GameOperationType)(byte)photonEvent.Parameters[(byte)PokerEventParameterCode.GameOperation];
+            var isBigBet = (bool)photonEvent.Parameters[(byte)PokerEventParameterCode.AllIn];
 
             if (!PartyManager.Mute)
             {
@@ -825,7 +823,7 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandlePlayerPropertiesEvent(EventData photonEvent)
         {
-            var playersProperties = ((PlayersProperties) photonEvent.Parameters[(byte) ParameterCode.PlayersProperties]).ThePlayersProperties;
+            var playersProperties = ((PlayersProperties) photonEvent.Parameters[(byte) PokerEventParameterCode.PlayersProperties]).ThePlayersProperties;
 
             foreach (DictionaryEntry playerProperty in playersProperties)
             {
@@ -841,24 +839,24 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandleMoneyToPot(EventData photonEvent)
         {
-            RoomManager.MoneyToPot((int[])photonEvent.Parameters[(byte)ParameterCode.MoneyToPot]);
+            RoomManager.MoneyToPot((int[])photonEvent.Parameters[(byte)PokerEventParameterCode.ActorsNum]);
         }
 
         private void HandleTournamentWin(EventData photonEvent)
         {
-            RoomManager.TournamentWin((int)photonEvent.Parameters[(byte)ParameterCode.Position], (long)photonEvent.Parameters[(byte)ParameterCode.Money]);
+            RoomManager.TournamentWin((int)photonEvent.Parameters[(byte)PokerEventParameterCode.Rank], (long)photonEvent.Parameters[(byte)PokerEventParameterCode.Amount]);
             // The tournament prize goes into the local chip inventory. The long is cast to int
             // here, so a larger prize does not fit.
-            StoreInventory.GiveItem(CurrencyConst.Chip, (int)(long)photonEvent.Parameters[(byte)ParameterCode.Money]);
+            StoreInventory.GiveItem(CurrencyConst.Chip, (int)(long)photonEvent.Parameters[(byte)PokerEventParameterCode.Amount]);
         }
 
         private void HandleWinEvent(EventData eventData)
         {
-            var cardOperation = ((Winners)eventData.Parameters[(byte)ParameterCode.WinnersId]).WinnersId;
+            var cardOperation = ((Winners)eventData.Parameters[(byte)PokerEventParameterCode.WinnersId]).WinnersId;
             var dict = cardOperation.Cast<DictionaryEntry>().ToDictionary(kvp => (int)kvp.Key, kvp => (int[])kvp.Value);
-            RoomManager.Winner(dict, (int)eventData.Parameters[(byte)ParameterCode.CardsAssociation]);
+            RoomManager.Winner(dict, (int)eventData.Parameters[(byte)PokerEventParameterCode.WinAnimDuration]);
 
-            var players = ((PlayersCards)eventData.Parameters[(byte)ParameterCode.PlayersCard]).PlayersCard;
+            var players = ((PlayersCards)eventData.Parameters[(byte)PokerEventParameterCode.PlayersCards]).PlayersCard;
 
             // The local player is skipped because its cards were already set at the start of the
             // hand. Other players with no entry in the payload have their cards hidden.
@@ -886,11 +884,11 @@ namespace Assets._10_Scripts.Buisness
         {
             object[] basePlayersArray;
 
-            basePlayersArray = (object[])photonEvent.Parameters[(byte)ParameterCode.BasePlayers];
+            basePlayersArray = (object[])photonEvent.Parameters[(byte)PokerEventParameterCode.BasePlayers];
 
             RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
 
-            RoomManager.BaseGame = (BaseGame)photonEvent.Parameters[(byte)ParameterCode.BaseGame];
+            RoomManager.BaseGame = (BaseGame)photonEvent.Parameters[(byte)PokerEventParameterCode.BaseGame];
 
             RoomManager.PrepareTurnUI();
 
@@ -940,8 +938,8 @@ namespace Assets._10_Scripts.Buisness
                 player.Card1 = null;
             }
 
-            byte card0 = (byte)eventData.Parameters[(byte)ParameterCode.Card0];
-            byte card1 = (byte)eventData.Parameters[(byte)ParameterCode.Card1];
+            byte card0 = (byte)eventData.Parameters[(byte)PokerEventParameterCode.Card0];
+            byte card1 = (byte)eventData.Parameters[(byte)PokerEventParameterCode.Card1];
             this.Player.Card0 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card0);
             this.Player.Card1 = CardMapping.CardsList.FirstOrDefault(el => el.Number == card1);
             RoomManager.DistributeCard();
@@ -957,7 +955,7 @@ namespace Assets._10_Scripts.Buisness
         private void HandleJoinEvent(EventData eventData)
         {
             ExitGames.Client.Photon.LoadBalancing.Player playerJoinning;
-            int playerId = (int)eventData.Parameters[(byte)ParameterCode.UserId];
+            int playerId = (int)eventData.Parameters[(byte)PokerEventParameterCode.UserId];
             if (LocalPlayer.RoomReference.Players.TryGetValue((int)playerId, out playerJoinning))
             {
             }
