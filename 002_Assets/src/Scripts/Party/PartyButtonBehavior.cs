@@ -19,7 +19,7 @@ namespace Assets.Scripts.Party
         public void UpdateUI()
         {
             var canvas = CoinRouge.GetComponent<CanvasGroup>();
-            canvas.alpha = (Party.Screen == PartyScreen.Room && Party.PokerPlayer.BasePlayer.Status == ClientServerCommuns.Enums.ActivePlayerStatus.WaitingForHand)
+            canvas.alpha = (Party.Screen == PartyScreen.Room && Party.PokerPlayer.BasePlayer.Status == ClientServerCommuns.Enums.ActivePlayerStatus.WaitingNextGame)
                 ? 1f : 0f;
         }
 

@@ -1,7 +1,6 @@
 using Assets._10_Scripts.Buisness;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.SplashScreenGame

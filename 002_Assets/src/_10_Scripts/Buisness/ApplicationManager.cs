@@ -4,12 +4,7 @@ using Assets._10_Scripts.Buisness.Interface;
 using Assets.Scripts.Utils;
 using ClientServerCommuns.Constant;
 using ClientServerCommuns.Enums;
-using ClientServerCommuns.EventProperties.Op;
-using ClientServerCommuns.OperationProperties;
-using ClientServerCommuns.OperationProperties.OperationData.DealWithError;
-using ClientServerCommuns.OperationProperties.OperationData.PropertyChange;
 using UnityEngine;
-using Enums = Assets.Scripts.Enums.Enums;
 
 
 namespace Assets._10_Scripts.Buisness
@@ -205,7 +200,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 if (partyManager.Screen == Scripts.Enums.PartyScreen.Main)
                 {
-                    partyManager.Play(true, false, GameType.Private1, 0, 0, gameId);
+                    partyManager.Play(true, false, GameType.Unknow, 0, 0, gameId);
                     sartOk = true;
                     break;
                 }

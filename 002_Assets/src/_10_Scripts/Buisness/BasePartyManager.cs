@@ -7,13 +7,10 @@ using Assets.Scripts.Enums;
 using Assets.Scripts.Utils;
 using BestHTTP;
 using ClientServerCommuns.Constant;
-using ClientServerCommuns.Data.LobbyData;
+using ClientServerCommuns.Enums;
 using ExitGames.Client.Photon.LoadBalancing;
-using KGFUtils.Settings;
 using Soomla;
 using UnityEngine;
-using Client = Release.Client;
-using Enums = Assets.Scripts.Enums.Enums;
 
 namespace Assets._10_Scripts.Buisness
 {
@@ -244,7 +241,7 @@ namespace Assets._10_Scripts.Buisness
                     var id = ApplicationManager.Instance.StartGameId;
                     KGFDebug.LogDebug(string.Format("CheckConnection Play game  GameId={0}", ApplicationManager.Instance.StartGameId), KGFCategories.PartyLogique);
                     ApplicationManager.Instance.StartGameId = null;
-                    Play(true, false, GameType.Private1, 0, 0, id);
+                    Play(true, false, GameType.Unknow, 0, 0, id);
                 }
                 else
                 {

@@ -270,7 +270,7 @@ namespace Assets._10_Scripts.Buisness
 
                 // A failed game login clears the logged-in state, so code that checks IsLogInMode
                 // treats the player as logged out.
-                appUser.IsLogInMode = LoginMode.NoLogin;
+                appUser.IsLogInMode = LoginMode.NotLogged;
 
                 OperationError(operationResponse);
                 PartyManager.OnConnectError(false);
@@ -473,7 +473,7 @@ namespace Assets._10_Scripts.Buisness
         {
             // The login state is cleared before the request. It is set again only by a successful
             // HandleLoginMaster.
-            LocalPlayer.IsLogInMode = LoginMode.NoLogin;
+            LocalPlayer.IsLogInMode = LoginMode.NotLogged;
 
             if (LocalPlayer.PlayerProperties == null)
             {
@@ -496,18 +496,18 @@ namespace Assets._10_Scripts.Buisness
 
         public void OpFindGame()
         {
-            Player.IsLogInMode = LoginMode.NoLogin;
+            Player.IsLogInMode = LoginMode.NotLogged;
 
             var parameters = new Hashtable();
 
             // A fixed bind or cave is only sent when automatic choice is off. Sng sends BindId and
             // Cash sends CaveId, and other game types send neither.
-            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Sng)
+            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Standard)
             {
                 parameters.Add("BindId", PartyManager.GameProperty.BindID);
             }
 
-            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Cash)
+            if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Tounament)
             {
                 parameters.Add("CaveId", PartyManager.GameProperty.CaveId);
             }
@@ -525,11 +525,11 @@ namespace Assets._10_Scripts.Buisness
 
         public void OpPrivateGame(string gameId)
         {
-            Player.IsLogInMode = LoginMode.NoLogin;
+            Player.IsLogInMode = LoginMode.NotLogged;
 
             // Only PrivateUnlimited games can join a given room name. Any other case, or a null
             // id, creates a new room with a random GUID name.
-            if (gameId == null || PartyManager.GameProperty.GameType != GameType.PrivateUnlimited)
+            if (gameId == null || PartyManager.GameProperty.GameType != GameType.Unknow)
             {
                 gameId = Guid.NewGuid().ToString();
             }
@@ -678,7 +678,7 @@ namespace Assets._10_Scripts.Buisness
             var caves = ListBinds.Instance.ListeCave;
             int amount = 0;
 
-            if (PartyManager.GameProperty.GameType == GameType.Sng)
+            if (PartyManager.GameProperty.GameType == GameType.Standard)
             {
                 if (position == -1)
                 {
@@ -1015,7 +1015,7 @@ namespace Assets._10_Scripts.Buisness
             // Any status that leaves the peer disconnected clears the logged-in state.
             if (loadBalancingPeer.PeerState == PeerStateValue.Disconnected)
             {
-                Player.IsLogInMode = LoginMode.NoLogin;
+                Player.IsLogInMode = LoginMode.NotLogged;
             }
         }
 
@@ -1028,7 +1028,7 @@ namespace Assets._10_Scripts.Buisness
             // the current party. Lite logs in to the master directly. Any other mode does nothing.
             switch (Player.LoginMode)
             {
-                case LoginMode.NoLogin:
+                case LoginMode.NotLogged:
                     ApplicationManager.Instance.GotoLoginScreen();
                     break;
                 case LoginMode.Facebook:
@@ -1042,7 +1042,7 @@ namespace Assets._10_Scripts.Buisness
                     }
 
                     break;
-                case LoginMode.Lite:
+                case LoginMode.Guest:
                     OpLoginMaster();
                     break;
             }

@@ -48,7 +48,7 @@ namespace Assets._10_Scripts.Buisness
         {
             get
             {
-                return ClientServerCommuns.Enums.GameType.FoldUp;
+                return ClientServerCommuns.Enums.GameType.Unknow;
             }
             set
             {

@@ -39,11 +39,11 @@ namespace Assets._10_Scripts.Buisness
         {
             // The timer starts only on the transition into Current, so repeated updates don't
             // restart it.
-            if (BasePlayer.Status == ActivePlayerStatus.Current && !this.PlayTimer)
+            if (BasePlayer.Status == ActivePlayerStatus.CurrentPlayer && !this.PlayTimer)
             {
                 this.StartTimer();
             }
-            else if (BasePlayer.Status != ActivePlayerStatus.Current)
+            else if (BasePlayer.Status != ActivePlayerStatus.CurrentPlayer)
             {
                 StopTimer();
 
@@ -100,7 +100,7 @@ namespace Assets._10_Scripts.Buisness
         /// <summary>
         /// Shared placeholder for a player not in the seat list: position -1 and standing.
         /// </summary>
-        private static readonly BasePlayer PlayerDebout = new BasePlayer(-1) { Position = -1, Status = ActivePlayerStatus.Debout };
+        private static readonly BasePlayer PlayerDebout = new BasePlayer(-1) { Position = -1, Status = ActivePlayerStatus.Watcher };
 
         /// <summary>
         /// Distribution en cours
@@ -110,7 +110,7 @@ namespace Assets._10_Scripts.Buisness
             get
             {
                 // Hole cards are hidden while cards are being dealt.
-                return IsSit && BasePlayer.Status != ActivePlayerStatus.Debout && Card0 != null && !RoomManager.DistributingCard;
+                return IsSit && BasePlayer.Status != ActivePlayerStatus.Watcher && Card0 != null && !RoomManager.DistributingCard;
             }
         }
 
@@ -180,7 +180,7 @@ namespace Assets._10_Scripts.Buisness
             if (Equals(this, ApplicationManager.Instance.GlobalPartyManager.PokerPlayer)||id==0)
             {
                 var fbid = PlayerProperties.FacebookId;
-                ImageUrl = "http://graph.facebook.com/"+fbid+"/picture?type=large";
+                ImageUrl = (Environment.GetEnvironmentVariable("POKER_WEB_BASE") ?? "http://graph.facebook.com/")+fbid+"/picture?type=large";
                var request = new BestHTTP.HTTPRequest(
                        new Uri(ImageUrl), OnRequestFaceBookImageFinished);
                     request.Send();

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets._10_Scripts.Buisness.Interface;
-using Assets._10_Scripts.Main.Statistics;
 using Assets._10_Scripts.Room;
 using Assets.Scripts.Enums;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Sound;
 using Assets.Scripts.Utils;
 using ClientServerCommuns.Enums;
@@ -12,9 +10,6 @@ using ClientServerCommuns.Serializable;
 using ExitGames.Client.Photon.LoadBalancing;
 using UnityEngine;
 using System;
-using ClientServerCommuns.Commun;
-using ClientServerCommuns.Static.Party;
-using SimpleJSON;
 using Assets._10_Scripts.Main;
 
 namespace Assets._10_Scripts.Buisness
@@ -184,8 +179,8 @@ namespace Assets._10_Scripts.Buisness
         /// </summary>
         public void PrepareTurnUI()
         {
-            // Automatic play is triggered only while the local player is all-in.
-            var autoEnabled = PartyManager.PokerPlayer.BasePlayer.Status == ActivePlayerStatus.AllIn;
+            // The pre-selected actions are played when the local player's turn comes.
+            var autoEnabled = PartyManager.PokerPlayer.BasePlayer.Status == ActivePlayerStatus.CurrentPlayer;
             if (autoEnabled)
             {
                 ActionAuto();

@@ -60,7 +60,7 @@ namespace Assets._10_Scripts.Main
 
             // Id 0 is the Facebook picture, so non-Facebook players start at avatar1.
             var idAvatar = 1;
-            if (ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.LoginMode == LoginMode.FaceBook)
+            if (ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.LoginMode == LoginMode.Facebook)
             {
                 idAvatar = 0;
             }

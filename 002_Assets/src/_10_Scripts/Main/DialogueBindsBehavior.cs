@@ -46,13 +46,13 @@ namespace Assets._10_Scripts.Main
                 var currentListeBind = liste[(int)Slider.value];
 
                 // Find cat item
-                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindParameter.GameType);
+                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindElementCode.BindId);
                 // If no GameType entry exists, FirstOrDefault returns a default pair, and its null
                 // Value makes the int cast throw into the catch.
                 var currentValue = currentCat.Value;
 
                 // connection à la table en considerant la parametere placé dans la cat
-                PartyManager.Play(PrivateParty, false, GameType.NoLimit, (int)currentValue, 0, null);
+                PartyManager.Play(PrivateParty, false, GameType.Standard, (int)currentValue, 0, null);
 
                 // Destroyed only after Play returns without throwing.
                 Destroy(gameObject);
@@ -78,15 +78,15 @@ namespace Assets._10_Scripts.Main
             if (liste != null)
             {
                 var textValue = new StringBuilder();
-                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][BindParameter.MinBindDefault]));
+                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][(byte)BindElementCode.LowBind]));
                 textValue.Append("/");
-                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][BindParameter.MaxBindDefault]));
+                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][(byte)BindElementCode.HightBind]));
                 TextBinds.text = textValue.ToString();
 
                 textValue = new StringBuilder();
-                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][BindParameter.MinBuyIn]));
+                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][(byte)BindElementCode.MinBuyIn]));
                 textValue.Append("/");
-                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][BindParameter.MaxBuyIn]));
+                textValue.Append(Util.ConvertMoneyToString((long)liste[(int)Slider.value][(byte)BindElementCode.MaxBuyIn]));
                 TextBuyIn.text = textValue.ToString();
             }
         }

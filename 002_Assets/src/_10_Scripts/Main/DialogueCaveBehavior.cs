@@ -52,11 +52,11 @@ namespace Assets._10_Scripts.Main
                 var currentListeBind = liste[(int)Slider.value];
 
                 // Find cat item
-                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)CaveParameter.CaveGameType);
+                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindElementCode.CaveId);
                 var currentValue = currentCat.Value;
 
                 // connection à la table en considerant la parametere placé dans la cat
-                PartyManager.Play(PrivateParty, false, GameType.SitAndGo, 0, (int)currentValue, null);
+                PartyManager.Play(PrivateParty, false, GameType.Tounament, 0, (int)currentValue, null);
 
                 Destroy(gameObject);
             }
@@ -77,9 +77,9 @@ namespace Assets._10_Scripts.Main
             var liste = ListBinds.Instance.ListeCave;
             if (liste != null)
             {
-                var cave = (long)liste[(int)Slider.value][CaveParameter.Cave];
+                var cave = (long)liste[(int)Slider.value][(byte)BindElementCode.Cave];
                 TextCave.text = Util.ConvertMoneyToString(cave);
-                TextFrais.text = Util.ConvertMoneyToString((long)liste[(int)Slider.value][CaveParameter.Frais]);
+                TextFrais.text = Util.ConvertMoneyToString((long)liste[(int)Slider.value][(byte)BindElementCode.Frais]);
                 TextGagnant1.text = Util.ConvertMoneyToString((long)(cave * 9 * ListBinds.Instance.GainPerCent[0]));
                 TextGagnant2.text = Util.ConvertMoneyToString((long)(cave * 9 * ListBinds.Instance.GainPerCent[1]));
                 TextGagnant3.text = Util.ConvertMoneyToString((long)(cave * 9 * ListBinds.Instance.GainPerCent[2]));

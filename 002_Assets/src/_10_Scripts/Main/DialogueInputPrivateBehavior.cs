@@ -59,7 +59,7 @@ namespace Assets._10_Scripts.Main
                     // The private game id is whatever follows the server URL plus the path; the
                     // long URL is assumed to start with that prefix.
                     var idPrivateGame = val.Substring(serverUrl.Length, val.Length - serverUrl.Length);
-                    PartyManager.Play(true, false, ClientServerCommuns.Enums.GameType.PrivateParty, 0, 0, idPrivateGame);
+                    PartyManager.Play(true, false, ClientServerCommuns.Enums.GameType.Unknow, 0, 0, idPrivateGame);
 
                     // Closes both the parent private dialogue and this one after joining.
                     Destroy(DialoguePrivate);

@@ -51,16 +51,16 @@ namespace Assets._10_Scripts.Main
             }
             double searchMinBind = PartyManager.PokerPlayer.PlayerProperties.GlobalAmount * 0.0025f;
             var first = liste
-                .Where((el) => (long)el.Value[BindParameter.MinBindDefault] > searchMinBind)
-                .OrderBy((el) => (long)el.Value[BindParameter.MinBindDefault])
+                .Where((el) => (long)el.Value[(byte)BindElementCode.LowBind] > searchMinBind)
+                .OrderBy((el) => (long)el.Value[(byte)BindElementCode.LowBind])
                 .FirstOrDefault();
             // When no level is high enough, it falls back to the highest level.
             if (first.Equals(default(System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.Dictionary<byte, object>>)))
             {
-                first = liste.OrderByDescending((el) => (long)el.Value[BindParameter.MinBindDefault]).FirstOrDefault();
+                first = liste.OrderByDescending((el) => (long)el.Value[(byte)BindElementCode.LowBind]).FirstOrDefault();
             }
-            PartyManager.Play(true, true, GameType.NoLimit,
-                (int)first.Value[BindParameter.GameType], 0, null);
+            PartyManager.Play(true, true, GameType.Standard,
+                (int)first.Value[(byte)BindElementCode.BindId], 0, null);
         }
 
         #region AdditionalSettings Properties
@@ -92,17 +92,17 @@ namespace Assets._10_Scripts.Main
             }
             double searchMinBind = PartyManager.PokerPlayer.PlayerProperties.GlobalAmount * 0.25;
             var first = liste
-                .Where((el) => (long)el.Value[CaveParameter.Cave] > searchMinBind)
-                .OrderBy((el) => (long)el.Value[CaveParameter.Cave])
+                .Where((el) => (long)el.Value[(byte)BindElementCode.Cave] > searchMinBind)
+                .OrderBy((el) => (long)el.Value[(byte)BindElementCode.Cave])
                 .FirstOrDefault();
             if (first.Equals(default(System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.Dictionary<byte, object>>)))
             {
-                first = liste.OrderByDescending((el) => (long)el.Value[CaveParameter.Cave]).FirstOrDefault();
+                first = liste.OrderByDescending((el) => (long)el.Value[(byte)BindElementCode.Cave]).FirstOrDefault();
             }
             // Indexes with a byte key, while the other lookups pass the enum; both must reach the
             // same dictionary entry.
-            PartyManager.Play(true, true, GameType.SitAndGo, 0,
-                                     (int)first.Value[(byte)CaveParameter.CaveGameType], null);
+            PartyManager.Play(true, true, GameType.Tounament, 0,
+                                     (int)first.Value[(byte)BindElementCode.CaveId], null);
         }
         #endregion
         #endregion

@@ -54,7 +54,7 @@ namespace Assets._10_Scripts.Main
 
         public void OnButtonPlayEnterClick()
         {
-            PartyManager.Play(false, true, GameType.Normal, 0, 0,null);
+            PartyManager.Play(false, true, GameType.Standard, 0, 0,null);
         }
         public void OnButtonShowTournamenentDialogueClick()
         {
@@ -94,7 +94,7 @@ namespace Assets._10_Scripts.Main
 
         public void OnButtonTournamenentEnterClick()
         {
-            PartyManager.Play(false, true, GameType.Tournament, 0, 0,null);
+            PartyManager.Play(false, true, GameType.Tounament, 0, 0,null);
         }
     }
 }

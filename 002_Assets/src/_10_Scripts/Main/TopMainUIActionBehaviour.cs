@@ -4,7 +4,6 @@ using Assets._10_Scripts.Buisness.Interface;
 using Assets.Scripts.Enums;
 using Assets.Scripts.Party;
 using Assets.Scripts.Utils;
-using ClientServerCommuns.Utils;
 using I2.Loc;
 using JetBrains.Annotations;
 using Soomla.Store;

@@ -39,7 +39,7 @@ namespace Assets._10_Scripts.Party
         /// Index into _partys of the table shown in single-table mode, used by ShowParty to save
         /// that table's screen state before switching.
         /// </summary>
-        private int _curentPartyNum = 1;
+        private int _curentPartyNum = 0;
         private bool _party0Init;
 
         /// <summary>
@@ -265,16 +265,16 @@ namespace Assets._10_Scripts.Party
         
 
         /// <summary>
-        /// Gives table i one quarter of the parent. Top sets x anchors 0.5–1 and Right sets y
-        /// anchors 0.5–1, so for table 0 (Top, Left) the anchors run from (0.5,0) to (1,0.5). The
+        /// Gives table i one quarter of the parent. Right sets x anchors 0.5–1 and Top sets y
+        /// anchors 0.5–1, so for table 0 (Top, Left) the anchors run from (0,0.5) to (0.5,1). The
         /// last argument is not used.
         /// </summary>
         private void PlaceParty(int i, RectTransform.Edge edgeV, RectTransform.Edge edgeH, Rect recParent)
         {
             RectTransform rect = _partys[i].PartyGameObject.GetComponent<RectTransform>();
-            rect.anchorMin = new Vector2( edgeV == RectTransform.Edge.Top ? 0.5f : 0f,  edgeH == RectTransform.Edge.Right ? 0.5f : 0f);
+            rect.anchorMin = new Vector2( edgeH == RectTransform.Edge.Right ? 0.5f : 0f,  edgeV == RectTransform.Edge.Top ? 0.5f : 0f);
 
-            rect.anchorMax = new Vector2( edgeV == RectTransform.Edge.Top ? 1f : 0.5f, edgeH == RectTransform.Edge.Right ? 1f : 0.5f);
+            rect.anchorMax = new Vector2( edgeH == RectTransform.Edge.Right ? 1f : 0.5f, edgeV == RectTransform.Edge.Top ? 1f : 0.5f);
             rect.offsetMax = new Vector2(0f, 0f);
             rect.offsetMin = new Vector2(0f, 0f);
         }
@@ -303,6 +303,18 @@ namespace Assets._10_Scripts.Party
         public void Awake()
         {
             ApplicationManager.Instance.MultiPartyBehavior = this;
+        }
+
+        /// <summary>
+        /// Services the lobby client and the four tables every frame.
+        /// </summary>
+        public void Update()
+        {
+            ApplicationManager.Instance.GlobalPartyManager.Services();
+            foreach (var party in _partys)
+            {
+                party.Services();
+            }
         }
     }
 }

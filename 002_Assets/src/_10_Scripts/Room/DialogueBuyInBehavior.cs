@@ -4,7 +4,7 @@ using Assets._10_Scripts.Buisness;
 using Assets._10_Scripts.Buisness.Interface;
 using Assets.Scripts.Enums;
 using Assets.Scripts.Utils;
-using ClientServerCommuns.Codes;
+using ClientServerCommuns.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -39,12 +39,12 @@ namespace Assets._10_Scripts.Room
             var listebind = ListBinds.Instance.ListeBind;
             try
             {
-                Pas = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) PokerParameterCode.Pas).Value;
+                Pas = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MinBuyIn).Value;
 
                 Slider.minValue = 1;
 
-                var bigBlind = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) PokerParameterCode.BigBlind).Value;
-                var min = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) PokerParameterCode.Pas).Value;
+                var bigBlind = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MaxBuyIn).Value;
+                var min = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MinBuyIn).Value;
                 var delta = bigBlind - min;
                 Slider.maxValue = delta/Pas + 1;
 

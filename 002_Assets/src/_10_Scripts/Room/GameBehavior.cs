@@ -152,7 +152,7 @@ namespace Assets._10_Scripts.Room {
 
 
         public void PrepareTurnUI() {
-            var isPlayerTurn = PartyManager.PokerPlayer.BasePlayer.Status == ActivePlayerStatus.CURRENT_PLAYER;
+            var isPlayerTurn = PartyManager.PokerPlayer.BasePlayer.Status == ActivePlayerStatus.CurrentPlayer;
 
             PrepareButtons(isPlayerTurn);
             ButtonsAreEnabled = isPlayerTurn;
@@ -264,7 +264,7 @@ namespace Assets._10_Scripts.Room {
             var buttonInPlay = BouttonsCurrentPlayer.GetComponent<CanvasGroup>();
 
             // The waiting buttons show only for a player with status NEW whose turn it is not.
-            var canPlay = !isPlayerTurn && RoomManager.Player.BasePlayer.Status == ActivePlayerStatus.NEW;
+            var canPlay = !isPlayerTurn && RoomManager.Player.BasePlayer.Status == ActivePlayerStatus.WaitingHisTurn;
             buttonWaiting.Visible(canPlay);
             buttonInPlay.Visible(isPlayerTurn);
 

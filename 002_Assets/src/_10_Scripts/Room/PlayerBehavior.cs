@@ -141,7 +141,7 @@ namespace Assets._10_Scripts.Room
                 // The drop overlay shows only for a seated player whose status is NotRunning.
                 this.ImageDrop.GetComponent<CanvasGroup>().alpha = this.Player != null &&
                                                                    this.Player.BasePlayer.Status ==
-                                                                   ActivePlayerStatus.NotRunning
+                                                                   ActivePlayerStatus.Droped
                     ? 1
                     : 0;
 
@@ -236,7 +236,7 @@ namespace Assets._10_Scripts.Room
         {
             var txtInfo = new StringBuilder();
 
-            if (this.Player.BasePlayer.Status == ActivePlayerStatus.Allin)
+            if (this.Player.BasePlayer.Status == ActivePlayerStatus.AllIn)
             {
                 txtInfo.Append(I2.Loc.ScriptLocalization.Get("ALLIN"));
             }
@@ -257,7 +257,7 @@ namespace Assets._10_Scripts.Room
         {
             if (this.Player == null && this.PartyManager.PokerPlayer.BasePlayer.Position == -1)
             {
-                if (this.PartyManager.GameProperty.GameType == GameType.Cash)
+                if (this.PartyManager.GameProperty.GameType == GameType.Standard)
                 {
                     this.RoomManager.ShowBuyInDialogue(this);
                 }
@@ -284,7 +284,7 @@ namespace Assets._10_Scripts.Room
 
                 // Once a tournament has started, empty seats can no longer be taken, so they
                 // always show the empty image.
-                if (this.PartyManager.GameProperty.GameType == GameType.Tournament &&
+                if (this.PartyManager.GameProperty.GameType == GameType.Tounament &&
                     this.RoomManager.BaseGame.TournamentStarted)
                 {
                     this.ImageAvatar.texture = Resources.Load<Texture>("vide");

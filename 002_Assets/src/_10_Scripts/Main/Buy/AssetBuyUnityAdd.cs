@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets._10_Scripts.Buisness;
 using ClientServerCommuns.Serializable;
 using UnityEngine;
 using AdvertisementResult = UnityEngine.Advertisements.ShowResult;
