@@ -108,9 +108,13 @@ namespace UnityEngine
             {
                 return collection && type.GetArrayRank() == 1 && IsSerialisable(type.GetElementType(), false);
             }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return true;
+            }
             if (type.Assembly == Engine)
             {
-                return type.IsValueType || typeof(Object).IsAssignableFrom(type) || typeof(UnityEventBase).IsAssignableFrom(type);
+                return type.IsValueType || typeof(UnityEventBase).IsAssignableFrom(type);
             }
             if (type.IsGenericType)
             {

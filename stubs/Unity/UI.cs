@@ -9,16 +9,33 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Listeners in the order added; Instantiate copies them, re-pointed at the clone (see Cloner).</summary>
+    /// <summary>
+    /// Listeners added while a prefab is built stand for the ones set in the editor: Instantiate copies
+    /// them, re-pointed at the clone (see Cloner). Listeners added at run time are not copied, as in Unity.
+    /// </summary>
     public abstract class UnityEventBase
     {
-        [NonSerialized] internal List<Delegate> _calls = new List<Delegate>();
+        [NonSerialized] internal List<Delegate> _persistentCalls = new List<Delegate>();
+        [NonSerialized] internal List<Delegate> _runtimeCalls = new List<Delegate>();
 
         internal UnityEventBase Copy(Converter<Delegate, Delegate> remap)
         {
             var copy = (UnityEventBase)MemberwiseClone();
-            copy._calls = _calls.ConvertAll(remap);
+            copy._persistentCalls = _persistentCalls.ConvertAll(remap);
+            copy._runtimeCalls = new List<Delegate>();
             return copy;
+        }
+
+        internal void Add(Delegate call)
+        {
+            (EngineHost.InPrefabScope ? _persistentCalls : _runtimeCalls).Add(call);
+        }
+
+        internal Delegate[] Calls()
+        {
+            var calls = new List<Delegate>(_persistentCalls);
+            calls.AddRange(_runtimeCalls);
+            return calls.ToArray();
         }
     }
 
@@ -26,12 +43,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call)
         {
-            _calls.Add(call);
+            Add(call);
         }
 
         public void Invoke()
         {
-            foreach (UnityAction call in _calls.ToArray())
+            foreach (UnityAction call in Calls())
             {
                 call();
             }
@@ -42,12 +59,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call)
         {
-            _calls.Add(call);
+            Add(call);
         }
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in _calls.ToArray())
+            foreach (UnityAction<T0> call in Calls())
             {
                 call(arg0);
             }
