@@ -1,0 +1,131 @@
+namespace Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Runtime.CompilerServices;
+
+    using Assets._10_Scripts.Buisness;
+    using Assets.Views;
+
+    using PokerServer;
+
+    using Soomla.Store;
+
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    using Xunit;
+
+    /// <summary>
+    /// Starts the stand-in server once, in-process on free loopback ports, and the client from its
+    /// start layout as the example does, driven by the engine stand-in's console.
+    /// </summary>
+    public static class Harness
+    {
+        public const string Table1 = "Canvas/Main/Tables/Table1";
+
+        public static readonly StandInServer Server;
+
+        static Harness()
+        {
+            Server = StandInServer.Start(dataFile: Path.Combine(AppContext.BaseDirectory, "server-data.json"));
+            Environment.SetEnvironmentVariable("POKER_WEB_BASE", Server.WebBase);
+        }
+
+        /// <summary> The web addresses are read once, so the server starts before any test runs. </summary>
+        [ModuleInitializer]
+        internal static void StartServerFirst()
+        {
+        }
+
+        /// <summary> A new client on a device of its own, on the start layout. </summary>
+        public static void Start(string deviceId = null, string startUrl = "")
+        {
+            Stop();
+            EngineHost.Reset();
+            FB.ResetStandIn();
+            SoomlaStore.ResetStandIn();
+            SoundManager.Played.Clear();
+            EngineHost.DeviceId = deviceId ?? Guid.NewGuid().ToString("N");
+            EngineHost.StartUrl = startUrl;
+            ApplicationManager.Instance = new ApplicationManager();
+            StartLayout.Build();
+        }
+
+        /// <summary> Disconnects the clients of the last start. </summary>
+        public static void Stop()
+        {
+            var manager = ApplicationManager.Instance;
+            if (manager == null)
+            {
+                return;
+            }
+            foreach (var party in manager.PartysManagers.Where(party => party != null).Concat(new[] { manager.GlobalPartyManager }))
+            {
+                party.Client.Disconnect();
+            }
+        }
+
+        /// <summary> A first start, then a guest login, up to the lobby with its boxes closed. </summary>
+        public static void StartAsGuest(string deviceId = null)
+        {
+            Start(deviceId);
+            Until(() => Visible("Canvas/Login/ButtonGuest"));
+            Do("click Canvas/Login/ButtonGuest");
+            CloseBoxes();
+            Until(() => Visible(Table1 + "/Lobby/ButtonQuickPlay"));
+        }
+
+        /// <summary> Clicks OK on each server box until none comes within a second. </summary>
+        public static void CloseBoxes()
+        {
+            while (EngineHost.RunUntil(() => Visible("Canvas/MessageBox/OK"), 3))
+            {
+                Do("click Canvas/MessageBox/OK");
+                EngineHost.RunFor(0.2);
+            }
+        }
+
+        public static void Until(Func<bool> condition, double seconds = 15)
+        {
+            Assert.True(EngineHost.RunUntil(condition, seconds), "timed out; the screen was:\n" + EngineHost.Dump());
+        }
+
+        /// <summary> Runs a console line; it must answer ok. </summary>
+        public static void Do(string line)
+        {
+            Assert.Equal("ok", EngineHost.Execute(line));
+        }
+
+        public static GameObject Find(string path)
+        {
+            return EngineHost.Find(path);
+        }
+
+        public static string Text(string path)
+        {
+            var found = Find(path);
+            return found == null ? null : found.GetComponent<Text>().text;
+        }
+
+        /// <summary> The object is there and not hidden (inactive, or a CanvasGroup at alpha 0 on it or above). </summary>
+        public static bool Visible(string path)
+        {
+            var found = Find(path);
+            if (found == null || !found.activeInHierarchy)
+            {
+                return false;
+            }
+            for (var node = found.transform; node != null; node = node.parent)
+            {
+                var group = node.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha == 0)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+}
