@@ -76,6 +76,10 @@ namespace PokerServer
             }
 
             var table = session.Table;
+
+            // Off the table before he stands up: the others already had the Leave event, so the
+            // status and properties sent by a hand that his leaving ends must not name him.
+            table.Sessions.Remove(session);
             try
             {
                 table.Stand(session);
@@ -85,7 +89,6 @@ namespace PokerServer
                 Console.Error.WriteLine("poker stand-in: leaving {0}: {1}", table.Name, ex);
             }
 
-            table.Sessions.Remove(session);
             session.Table = null;
             if (room == null || room.Peers.Count == 0)
             {

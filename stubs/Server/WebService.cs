@@ -68,7 +68,9 @@ namespace PokerServer
                     return;
                 }
 
-                ThreadPool.QueueUserWorkItem(state => Serve(client));
+                // A thread of its own: blocking reads on pool threads starved the client's
+                // HttpClient (the seats ask for profile pictures without end), stalling every request.
+                new Thread(() => Serve(client)) { IsBackground = true, Name = "web stand-in" }.Start();
             }
         }
 
