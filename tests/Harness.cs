@@ -1,8 +1,11 @@
 namespace Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
     using System.Runtime.CompilerServices;
 
     using Assets._10_Scripts.Buisness;
@@ -25,13 +28,18 @@ namespace Tests
     {
         public const string Table1 = "Canvas/Main/Tables/Table1";
 
-        public static readonly StandInServer Server;
+        private static readonly string DataFile = Path.Combine(AppContext.BaseDirectory, "server-data.json");
+        private static readonly StandInServer First;
+        private static readonly List<TcpListener> Hung = new List<TcpListener>();
 
         static Harness()
         {
-            Server = StandInServer.Start(dataFile: Path.Combine(AppContext.BaseDirectory, "server-data.json"));
+            Server = First = StandInServer.Start(dataFile: DataFile);
             Environment.SetEnvironmentVariable("POKER_WEB_BASE", Server.WebBase);
         }
+
+        /// <summary> The live stand-in server (null while stopped). </summary>
+        public static StandInServer Server { get; private set; }
 
         /// <summary> The web addresses are read once, so the server starts before any test runs. </summary>
         [ModuleInitializer]
@@ -43,6 +51,11 @@ namespace Tests
         public static void Start(string deviceId = null, string startUrl = "")
         {
             Stop();
+            if (Server == null || Server.HttpPort != First.HttpPort)
+            {
+                StartServer();
+            }
+
             EngineHost.Reset();
             FB.ResetStandIn();
             SoomlaStore.ResetStandIn();
@@ -65,6 +78,31 @@ namespace Tests
             {
                 party.Client.Disconnect();
             }
+        }
+
+        /// <summary> Stops the server; hang: its Photon ports then take connections that nothing answers. </summary>
+        public static void StopServer(bool hang = false)
+        {
+            if (Server != null)
+            {
+                Server.Dispose();
+                Server = null;
+            }
+            foreach (var port in hang ? new[] { First.MasterPort, First.GamePort } : new int[0])
+            {
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Start();
+                Hung.Add(listener);
+            }
+        }
+
+        /// <summary> A new server (its memory empty) on the first one's ports; without web, its web services take another port. </summary>
+        public static void StartServer(bool web = true)
+        {
+            StopServer();
+            Hung.ForEach(listener => listener.Stop());
+            Hung.Clear();
+            Server = StandInServer.Start(web ? First.HttpPort : 0, First.MasterPort, First.GamePort, DataFile);
         }
 
         /// <summary> A first start, then a guest login, up to the lobby with its boxes closed. </summary>

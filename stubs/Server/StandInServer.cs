@@ -23,7 +23,18 @@ namespace PokerServer
         /// <summary> The Photon master address the web API gives out, e.g. 127.0.0.1:5055. </summary>
         public string MasterAddress { get; private set; }
 
-        internal int GamePort
+        /// <summary> The ports bound (to start a server again on the same ones). </summary>
+        public int HttpPort
+        {
+            get { return new Uri(WebBase).Port; }
+        }
+
+        public int MasterPort
+        {
+            get { return _photon.MasterPort; }
+        }
+
+        public int GamePort
         {
             get { return _photon.GamePort; }
         }
