@@ -158,6 +158,7 @@ namespace Assets._10_Scripts.Buisness
 
                 }
             }
+            ToggleParoleMem = ToggleSuivreMem = ToggleToutSuivreMem = ToggleSeCoucherMem = ToggleParoleCoucherMem = false;
             if (GameBehaviorOk())
             {
                 GameBehavior.Win();
@@ -209,6 +210,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 OnDropClick();
             }
+            ToggleParoleMem = ToggleSuivreMem = ToggleToutSuivreMem = ToggleSeCoucherMem = ToggleParoleCoucherMem = false;
 
             if (GameBehaviorOk())
             {
