@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (assets and services): Texture, AudioClip, ParticleSystem, Resources, PlayerPrefs, Application, SystemInfo, Screen, Time, Random, Debug.
+// Stand-in for the Unity engine (assets and services): Texture, AudioClip, ParticleSystem, Resources, PlayerPrefs, Application, SystemInfo, Screen, Time, Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -164,22 +164,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-    }
-
-    public static class Random
-    {
-        private static readonly System.Random Generator = new System.Random();
-
-        /// <summary>min inclusive, max exclusive.</summary>
-        public static int Range(int min, int max)
-        {
-            return max <= min ? min : Generator.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)Generator.NextDouble() * (max - min);
-        }
     }
 
     public static class Debug

@@ -6,7 +6,6 @@ using Assets.Scripts.Utils;
 using ClientServerCommuns.Enums;
 using ExitGames.Client.Photon.LoadBalancing;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 namespace Assets._10_Scripts.Buisness
 {
