@@ -89,10 +89,6 @@ namespace UnityEngine
         internal readonly bool _isAsset;
         internal bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>Extra component types are added in order; a RectTransform (or any UI component) makes it a UI object.</summary>
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -119,11 +115,6 @@ namespace UnityEngine
             get { return (Transform)_components[0]; }
         }
 
-        public bool activeSelf
-        {
-            get { return _activeSelf; }
-        }
-
         public bool activeInHierarchy
         {
             get
@@ -136,16 +127,6 @@ namespace UnityEngine
                     }
                 }
                 return true;
-            }
-        }
-
-        /// <summary>Activating a scene object wakes the components of its hierarchy that have not had Awake yet.</summary>
-        public void SetActive(bool value)
-        {
-            _activeSelf = value;
-            if (value)
-            {
-                EngineHost.AwakeTree(this);
             }
         }
 

@@ -10,12 +10,7 @@ namespace Soomla.Store
     {
         public PurchaseWithMarket(string productId, double price)
         {
-            ProductId = productId;
-            Price = price;
         }
-
-        public string ProductId { get; private set; }
-        public double Price { get; private set; }
     }
 
     /// <summary>Paid with an amount of another item (a virtual currency), taken from its balance.</summary>

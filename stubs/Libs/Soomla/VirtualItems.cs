@@ -7,13 +7,9 @@ namespace Soomla.Store
     {
         protected VirtualItem(string name, string description, string itemId)
         {
-            Name = name;
-            Description = description;
             ItemId = itemId;
         }
 
-        public string Name { get; private set; }
-        public string Description { get; private set; }
         public string ItemId { get; private set; }
     }
 
@@ -70,11 +66,6 @@ namespace Soomla.Store
     {
         public VirtualCategory(string name, List<string> goodItemIds)
         {
-            Name = name;
-            GoodItemIds = goodItemIds;
         }
-
-        public string Name { get; private set; }
-        public List<string> GoodItemIds { get; private set; }
     }
 }
