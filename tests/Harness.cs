@@ -50,6 +50,17 @@ namespace Tests
         /// <summary> A new client on a device of its own, on the start layout. </summary>
         public static void Start(string deviceId = null, string startUrl = "")
         {
+            Reset(deviceId, startUrl);
+            ApplicationManager.Instance = new ApplicationManager();
+            StartLayout.Build();
+        }
+
+        /// <summary>
+        /// Disconnects the last start's clients, puts the server back where a test stopped or moved
+        /// it, and resets the engine and the sign-in and store stand-ins.
+        /// </summary>
+        public static void Reset(string deviceId = null, string startUrl = "")
+        {
             Stop();
             if (Server == null || Server.HttpPort != First.HttpPort)
             {
@@ -62,8 +73,6 @@ namespace Tests
             SoundManager.Played.Clear();
             EngineHost.DeviceId = deviceId ?? Guid.NewGuid().ToString("N");
             EngineHost.StartUrl = startUrl;
-            ApplicationManager.Instance = new ApplicationManager();
-            StartLayout.Build();
         }
 
         /// <summary> Disconnects the clients of the last start. </summary>

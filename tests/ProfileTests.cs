@@ -13,7 +13,6 @@ namespace Tests
 
     using ExitGames.Client.Photon.LoadBalancing;
 
-    using Soomla.Store;
 
     using UnityEngine;
     using UnityEngine.UI;
@@ -195,12 +194,8 @@ namespace Tests
             {
                 for (var run = 0; run < 2; run++)
                 {
-                    Stop();
-                    EngineHost.Reset();
-                    FB.ResetStandIn();
-                    SoomlaStore.ResetStandIn();
                     // A new device each run: only the manager's own id can be recognised.
-                    EngineHost.DeviceId = Guid.NewGuid().ToString("N");
+                    Reset();
                     EngineHost.LevelName = "PokerTest";
                     RerunStaticConstructor();
                     Assert.IsType<Assets.Tests.TestApplicationManager>(ApplicationManager.Instance);
