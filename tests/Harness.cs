@@ -160,19 +160,7 @@ namespace Tests
         public static bool Visible(string path)
         {
             var found = Find(path);
-            if (found == null || !found.activeInHierarchy)
-            {
-                return false;
-            }
-            for (var node = found.transform; node != null; node = node.parent)
-            {
-                var group = node.GetComponent<CanvasGroup>();
-                if (group != null && group.alpha == 0)
-                {
-                    return false;
-                }
-            }
-            return true;
+            return found != null && EngineHost.IsShown(found);
         }
     }
 }

@@ -463,14 +463,24 @@ namespace UnityEngine
 
         private static string DumpFrom(GameObject gameObject)
         {
-            var hidden = false;
-            for (var parent = gameObject.transform._parent; parent != null; parent = parent._parent)
-            {
-                hidden = hidden || IsHiddenItself(parent.gameObject);
-            }
+            var parent = gameObject.transform._parent;
+            var hidden = parent != null && !IsShown(parent.gameObject);
             var dump = new StringBuilder();
             DumpTree(gameObject, 0, hidden, dump);
             return dump.ToString().TrimEnd();
+        }
+
+        /// <summary>False when the object or a parent is inactive or has an enabled CanvasGroup at alpha 0 (what Dump marks [hidden]).</summary>
+        public static bool IsShown(GameObject gameObject)
+        {
+            for (var node = gameObject.transform; node != null; node = node._parent)
+            {
+                if (IsHiddenItself(node.gameObject))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private static bool IsHiddenItself(GameObject gameObject)
