@@ -54,6 +54,7 @@ namespace Tests
             Until(() => Text("Canvas/Main/TopBar/TextAmount") == "11,000");
             Assert.Equal(properties.FirstName, Text("Canvas/Main/TopBar/PlayerName"));
             Assert.Contains("1", Text("Canvas/Main/TopBar/TextLevel"));
+            Assert.Contains("ProgressBarLevel fill=0.25", EngineHost.Execute("dump Canvas/Main/TopBar"));
             Assert.True(Visible("Canvas/Main/TopBar/ButtonProfile"));
         }
     }

@@ -15,12 +15,13 @@ namespace Assets.Views
     internal static class LobbyViews
     {
         /// <summary>
-        /// The connecting screen, with the retry dialog shown when a connection times out.
+        /// The connecting screen with its loading ring, and the retry dialog shown when a connection times out.
         /// </summary>
         internal static GameObject Splash()
         {
             var splash = Ui.Prefab("Splash");
             var behaviour = splash.AddComponent<SplashScreenBehavior>();
+            Ui.Bar("Progress", splash).gameObject.AddComponent<AnimProgressBehavior>().RotatateTime = 2000;
             var dialogue = Ui.Group(Ui.Node("Dialogue", splash), false);
             behaviour.DialogueImage = (RectTransform)dialogue.transform;
             Ui.Button("ButtonRetry", dialogue, behaviour.OnButtonRetryClick);

@@ -196,6 +196,7 @@ namespace Assets.Views
             var dialogue = Ui.Prefab("DialoguePrivateLink");
             var link = dialogue.AddComponent<DialoguePrivateLinkBehavior>();
             link.InputURL = Ui.Input("InputUrl", dialogue, text => link.OnTryModify());
+            Ui.Label("TextCopy", dialogue).gameObject.AddComponent<TextCopyPrivateLinkBehavior>();
             Ui.Button("ButtonClose", dialogue, link.OnButtonCloseClick);
             return dialogue;
         }

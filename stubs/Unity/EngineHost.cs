@@ -412,14 +412,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// `name [hidden] [disabled] "text" input="text" value=V min=A max=B isOn=on|off texture=NAME`: hidden when
-        /// it or a parent is inactive or has an enabled CanvasGroup at alpha 0; disabled for a Selectable that
-        /// is not enabled and interactable.
+        /// `name fill=F [hidden] [disabled] "text" input="text" value=V min=A max=B isOn=on|off texture=NAME`: fill
+        /// when an Image's fillAmount is below 1; hidden when it or a parent is inactive or has an enabled
+        /// CanvasGroup at alpha 0; disabled for a Selectable that is not enabled and interactable.
         /// </summary>
         private static void DumpTree(GameObject gameObject, int depth, bool hidden, StringBuilder dump)
         {
             hidden = hidden || IsHiddenItself(gameObject);
             dump.Append(' ', depth * 2).Append(gameObject.name);
+            var fill = gameObject.GetComponent<Image>();
+            if (fill != null && fill.fillAmount < 1f)
+            {
+                dump.Append(" fill=").Append(fill.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            }
             if (hidden)
             {
                 dump.Append(" [hidden]");
