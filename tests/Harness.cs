@@ -156,7 +156,7 @@ namespace Tests
             return found == null ? null : found.GetComponent<Text>().text;
         }
 
-        /// <summary> The object is there and not hidden (inactive, or a CanvasGroup at alpha 0 on it or above). </summary>
+        /// <summary> The object is there and not hidden (a CanvasGroup at alpha 0 on it or above). </summary>
         public static bool Visible(string path)
         {
             var found = Find(path);

@@ -13,7 +13,6 @@ namespace Tests
 
     using ExitGames.Client.Photon.LoadBalancing;
 
-
     using UnityEngine;
     using UnityEngine.UI;
 

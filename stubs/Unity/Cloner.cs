@@ -51,7 +51,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject original, Transform parent, Dictionary<object, object> map)
         {
-            var clone = new GameObject(original.name, true) { _activeSelf = original._activeSelf };
+            var clone = new GameObject(original.name, true);
             map[original] = clone;
             foreach (var component in original._components)
             {

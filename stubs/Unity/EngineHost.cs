@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Drives the engine stand-in. The frame loop is single-threaded; Post is the only thread-safe entry.
-    /// A frame: posted actions; Start of the woken, enabled, active components not started yet (creation
+    /// A frame: posted actions; Start of the woken, enabled components not started yet (creation
     /// order; those created meanwhile start next frame); Update; coroutines; end-of-frame destruction.
     /// </summary>
     public static class EngineHost
@@ -104,7 +104,7 @@ namespace UnityEngine
                 }
                 foreach (var coroutine in Coroutines.ToArray())
                 {
-                    if (!coroutine._owner || !coroutine._owner.gameObject.activeInHierarchy)
+                    if (!coroutine._owner)
                     {
                         coroutine._done = true;
                     }
@@ -315,10 +315,10 @@ namespace UnityEngine
             PendingDestroy.Add(obj);
         }
 
-        /// <summary>Wakes the components of an active scene hierarchy that have not had Awake yet.</summary>
+        /// <summary>Wakes the components of a scene hierarchy that have not had Awake yet.</summary>
         internal static void AwakeTree(GameObject gameObject)
         {
-            if (!gameObject._isAsset && gameObject.activeInHierarchy)
+            if (!gameObject._isAsset)
             {
                 Wake(gameObject);
             }
@@ -341,16 +341,13 @@ namespace UnityEngine
             }
             foreach (var child in gameObject.transform._children.ToArray())
             {
-                if (child.gameObject._activeSelf)
-                {
-                    Wake(child.gameObject);
-                }
+                Wake(child.gameObject);
             }
         }
 
         private static bool IsLive(MonoBehaviour behaviour)
         {
-            return !behaviour._destroyed && behaviour.enabled && behaviour.gameObject.activeInHierarchy;
+            return !behaviour._destroyed && behaviour.enabled;
         }
 
         private static bool IsRoot(GameObject gameObject)
@@ -413,8 +410,8 @@ namespace UnityEngine
 
         /// <summary>
         /// `name fill=F [hidden] [disabled] "text" input="text" value=V min=A max=B isOn=on|off texture=NAME`: fill
-        /// when an Image's fillAmount is below 1; hidden when it or a parent is inactive or has an enabled
-        /// CanvasGroup at alpha 0; disabled for a Selectable that is not enabled and interactable.
+        /// when an Image's fillAmount is below 1; hidden when it or a parent has an enabled CanvasGroup at
+        /// alpha 0; disabled for a Selectable that is not enabled and interactable.
         /// </summary>
         private static void DumpTree(GameObject gameObject, int depth, bool hidden, StringBuilder dump)
         {
@@ -475,7 +472,7 @@ namespace UnityEngine
             return dump.ToString().TrimEnd();
         }
 
-        /// <summary>False when the object or a parent is inactive or has an enabled CanvasGroup at alpha 0 (what Dump marks [hidden]).</summary>
+        /// <summary>False when the object or a parent has an enabled CanvasGroup at alpha 0 (what Dump marks [hidden]).</summary>
         public static bool IsShown(GameObject gameObject)
         {
             for (var node = gameObject.transform; node != null; node = node._parent)
@@ -491,7 +488,7 @@ namespace UnityEngine
         private static bool IsHiddenItself(GameObject gameObject)
         {
             var group = gameObject.GetComponent<CanvasGroup>();
-            return !gameObject._activeSelf || (group != null && group.enabled && group.alpha <= 0f);
+            return group != null && group.enabled && group.alpha <= 0f;
         }
 
         private static string Escape(string text)
@@ -503,10 +500,6 @@ namespace UnityEngine
         private static void Click(string path)
         {
             var gameObject = Required(path);
-            if (!gameObject.activeInHierarchy)
-            {
-                throw new ConsoleError(path + " is inactive");
-            }
             for (var transform = gameObject.transform; transform != null; transform = transform._parent)
             {
                 var target = transform.gameObject;
@@ -571,7 +564,7 @@ namespace UnityEngine
             }
             if (!IsUsable(control))
             {
-                throw new ConsoleError(path + " is disabled or inactive");
+                throw new ConsoleError(path + " is disabled");
             }
             return control;
         }
@@ -588,7 +581,7 @@ namespace UnityEngine
 
         private static bool IsUsable(Selectable selectable)
         {
-            return selectable.enabled && selectable.interactable && selectable.gameObject.activeInHierarchy;
+            return selectable.enabled && selectable.interactable;
         }
 
         private static void ResetSettings()

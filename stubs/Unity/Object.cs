@@ -87,7 +87,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> _components = new List<Component>();
         internal readonly bool _isAsset;
-        internal bool _activeSelf = true;
 
         /// <summary>Extra component types are added in order; a RectTransform (or any UI component) makes it a UI object.</summary>
         public GameObject(string name, params Type[] components) : this(name, false)
@@ -115,21 +114,6 @@ namespace UnityEngine
             get { return (Transform)_components[0]; }
         }
 
-        public bool activeInHierarchy
-        {
-            get
-            {
-                for (var t = transform; t != null; t = t._parent)
-                {
-                    if (!t.gameObject._activeSelf)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
-        }
-
         /// <summary>The first component assignable to T (a class or an interface), or null.</summary>
         public T GetComponent<T>()
         {
@@ -148,7 +132,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        /// <summary>Awake runs at once when the object is in the scene and active.</summary>
+        /// <summary>Awake runs at once when the object is in the scene.</summary>
         internal Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type))
@@ -165,7 +149,7 @@ namespace UnityEngine
             }
             var component = Component.Create(type);
             Attach(component);
-            if (component is MonoBehaviour behaviour && !_isAsset && activeInHierarchy)
+            if (component is MonoBehaviour behaviour && !_isAsset)
             {
                 EngineHost.Awake(behaviour);
             }

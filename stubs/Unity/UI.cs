@@ -110,7 +110,7 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
     }
 
-    /// <summary>The console uses only interactable, enabled and active ones.</summary>
+    /// <summary>The console uses only interactable and enabled ones.</summary>
     public class Selectable : MonoBehaviour, IRectComponent
     {
         public bool interactable { get; set; } = true;
