@@ -79,6 +79,13 @@ namespace Tests
         public void TheLobbyClientFailingWithNoTableInARoomGoesToTheLoginScreenAfterTenSeconds()
         {
             StartAsGuest();
+
+            // A first error ends by reconnecting; the next one counts its ten seconds again.
+            StopServer();
+            Until(() => Visible("Canvas/Splash"));
+            EngineHost.RunFor(3);
+            StartServer();
+            Until(() => !Visible("Canvas/Splash") && Visible(Table1 + "/Lobby/ButtonQuickPlay"));
             var clock = Stopwatch.StartNew();
             StopServer();
             Until(() => Visible("Canvas/Splash"));

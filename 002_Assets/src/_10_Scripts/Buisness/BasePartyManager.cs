@@ -186,14 +186,13 @@ namespace Assets._10_Scripts.Buisness
             else
             {
                 // After 10 seconds with no table in a room, the player goes to the login screen
-                // and the retry timer restarts.
+                // and the retry timer is zeroed for the next error.
                 if (_swWebPlayer.ElapsedMilliseconds > 10000)
                 {
                     ApplicationManager.Instance.GotoLoginScreen();
                     _globalClientOnError = false;
                     ConnectMainEnabled = false;
                     _swWebPlayer.Reset();
-                    _swWebPlayer.Start();
                 }
                 else
                 {
@@ -233,6 +232,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 KGFDebug.LogDebug(string.Format("Party {0} connect StartGameId={1}", PartyNum, ApplicationManager.Instance.StartGameId), KGFCategories.PartyLogique);
                 _globalClientOnError = false;
+                _swWebPlayer.Reset();
                 ConnectMainEnabled = false;
                 // A start game id is used once, by table 1 only, and cleared before Play so it is
                 // not joined twice.
