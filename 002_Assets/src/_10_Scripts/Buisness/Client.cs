@@ -179,10 +179,9 @@ namespace Assets._10_Scripts.Buisness
         }
 
         /// <summary>
-        /// Applies the chip change prepared by OpSetPosition. An ImpossibleLoadAccount code reports
-        /// insufficient funds and changes no inventory. Any other return code, including other
-        /// errors, gives back or takes _gameAmount. The callback always gets false, whatever the
-        /// outcome.
+        /// Applies the chip change prepared by OpSetPosition. An InsuffisanteAmount code reports
+        /// insufficient funds; it and any other error change no inventory. Only Ok gives back or
+        /// takes _gameAmount. The callback always gets false, whatever the outcome.
         /// </summary>
         private void HandleOperationSetPosition(OperationResponse operationResponse)
         {
@@ -191,7 +190,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 RoomManager.InsufisantAmount();
             }
-            else
+            else if (operationResponse.ReturnCode == (short)PokerErrorCode.Ok)
             {
                 // Refundable player.
                 if (_wantGetUp)
