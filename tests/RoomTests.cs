@@ -1,6 +1,10 @@
 namespace Tests
 {
+    using System;
+    using System.IO;
     using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
 
     using Assets._10_Scripts.Buisness;
     using Assets.Scripts.Enums;
@@ -43,8 +47,30 @@ namespace Tests
             Assert.Equal(3, Party(0).PokerPlayer.BasePlayer.Position);
             Assert.Null(Find(G1 + "/DialogueBuyIn"));
 
+            // The seat's profile picture is fetched once, not again at each redraw it brings.
+            Assert.InRange(PictureAnswersInTwoSeconds(), 0, 2);
+
             Do("click " + G1 + "/ButtonStandUp");
             Until(() => Text(G1 + "/Seats/Seat0/TextName") == string.Empty && Chips == 11000);
+
+            // With the picture server out of reach, a failed fetch is not sent again at once.
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            closed.Stop();
+            Environment.SetEnvironmentVariable("POKER_WEB_BASE", "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/");
+            try
+            {
+                Do("click " + G1 + "/Seats/Seat3/Avatar");
+                Until(() => Visible(G1 + "/DialogueBuyIn/ButtonBuyIn"));
+                Do("click " + G1 + "/DialogueBuyIn/ButtonBuyIn");
+                Until(() => Text(G1 + "/Seats/Seat0/TextAmount") == "5,000");
+                Assert.InRange(PictureAnswersInTwoSeconds(), 0, 2);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("POKER_WEB_BASE", Server.WebBase);
+            }
+
             Do("click " + G1 + "/ButtonLobby");
             Until(() => Visible(Table1 + "/Lobby/ButtonQuickPlay"));
         }
@@ -193,6 +219,23 @@ namespace Tests
             Assert.Equal(11000 - 2200 + 4500 + 2700, Chips);
             Do("click " + G1 + "/DialogueSitAndGoResult/ButtonClose");
             Until(() => Find(G1 + "/DialogueSitAndGoResult") == null);
+        }
+
+        /// <summary> How many profile-picture answers, good or failed, the client logs in two seconds of frames. </summary>
+        private static int PictureAnswersInTwoSeconds()
+        {
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                EngineHost.RunFor(2);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return log.ToString().Split('\n').Count(line => line.Contains("Poker player OnRequestFaceBookImageFinished"));
         }
 
         private static PartyManager Party(int index)

@@ -69,7 +69,7 @@ namespace PokerServer
                 }
 
                 // A thread of its own: blocking reads on pool threads starved the client's
-                // HttpClient (the seats ask for profile pictures without end), stalling every request.
+                // HttpClient, stalling every request.
                 new Thread(() => Serve(client)) { IsBackground = true, Name = "web stand-in" }.Start();
             }
         }

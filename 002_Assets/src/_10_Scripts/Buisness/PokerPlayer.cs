@@ -176,26 +176,31 @@ namespace Assets._10_Scripts.Buisness
         public void CalculateSprite()
         {
             var id = PlayerProperties.AvatarID;
-            // The local player, or any player with avatar 0, downloads the profile picture.
+            // The local player, or any player with avatar 0, downloads the profile picture, once
+            // for each address: the downloaded picture redraws the seat, which comes back here.
             if (Equals(this, ApplicationManager.Instance.GlobalPartyManager.PokerPlayer)||id==0)
             {
                 var fbid = PlayerProperties.FacebookId;
-                ImageUrl = (Environment.GetEnvironmentVariable("POKER_WEB_BASE") ?? "http://graph.facebook.com/")+fbid+"/picture?type=large";
+                var url = (Environment.GetEnvironmentVariable("POKER_WEB_BASE") ?? "http://graph.facebook.com/")+fbid+"/picture?type=large";
+                if (url != ImageUrl)
+                {
+                ImageUrl = url;
                var request = new BestHTTP.HTTPRequest(
                        new Uri(ImageUrl), OnRequestFaceBookImageFinished);
                     request.Send();
+                }
             }
             // Avatar 0 uses FacebookTexture, which is still null until the download finishes.
             AvatarTexture = id > 0 ? Resources.Load<Texture>("avatar" + id) : FacebookTexture;
         }
         void OnRequestFaceBookImageFinished(BestHTTP.HTTPRequest originalrequest, BestHTTP.HTTPResponse response)
         {
-             // A failed request is sent again right away, with no limit.
+             // A failed request is sent again 10 seconds later, until it succeeds.
              if (response==null||!response.IsSuccess)
                 {
                  string t = "Poker player OnRequestFaceBookImageFinished"+ (response == null? "response == null": response.Message) +", Uri="+ originalrequest.Uri;
                 KGFDebug.LogError(t, KGFCategories.Facebook);
-                    originalrequest.Send();
+                    ApplicationManager.Instance.MainGameObject.GetComponent<WaiterBehavior>().Wait(request => request.Send(), originalrequest, 10f);
                     return;
                 }
         Texture2D tex = response.DataAsTexture2D;
