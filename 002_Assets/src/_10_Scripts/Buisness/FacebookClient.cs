@@ -95,11 +95,11 @@ namespace Assets._10_Scripts.Buisness
 
         void APICallback(FBResult result)
         {
-            // On error the same query is sent again with no delay and no limit on retries.
+            // On error the same query is sent again 10 seconds later, until it succeeds.
             if (result.Error != null)
             {
                 KGFDebug.LogInfo(result.Error, KGFCategories.Facebook);
-                FB.API(MeQueryString, HttpMethod.GET, APICallback);
+                ApplicationManager.Instance.MainGameObject.GetComponent<WaiterBehavior>().Wait(query => FB.API(query, HttpMethod.GET, APICallback), MeQueryString, 10f);
                 return;
             }
             Profile = FacebookUtil.DeserializeJSONProfile(result.Text);
