@@ -43,8 +43,8 @@ namespace Assets._10_Scripts.Main
         }
 
         /// <summary>
-        /// Failed requests or responses without "longUrl" are ignored silently, and the dialogue
-        /// stays open.
+        /// Failed requests, responses without "longUrl" and long URLs that are not a private game's
+        /// are ignored silently, and the dialogue stays open.
         /// </summary>
         private void OnRequestFinished(HTTPRequest originalrequest, HTTPResponse response)
         {
@@ -52,12 +52,11 @@ namespace Assets._10_Scripts.Main
             {
                 var result = Json.Deserialize(response.DataAsText) as Dictionary<string, object>;
                 object longUrl;
-                if (result != null && result.TryGetValue("longUrl", out longUrl))
+                if (result != null && result.TryGetValue("longUrl", out longUrl) && ((string)longUrl).StartsWith(PhoenixPokerConst.PrivatePartyServer + PhoenixPokerConst.PrivatePartyPath))
                 {
                     var val = (string)longUrl;
                     var serverUrl = PhoenixPokerConst.PrivatePartyServer + PhoenixPokerConst.PrivatePartyPath;
-                    // The private game id is whatever follows the server URL plus the path; the
-                    // long URL is assumed to start with that prefix.
+                    // The private game id is whatever follows the server URL plus the path.
                     var idPrivateGame = val.Substring(serverUrl.Length, val.Length - serverUrl.Length);
                     PartyManager.Play(true, false, ClientServerCommuns.Enums.GameType.Unknow, 0, 0, idPrivateGame);
 

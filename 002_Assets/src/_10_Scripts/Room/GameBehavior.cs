@@ -129,7 +129,7 @@ namespace Assets._10_Scripts.Room {
                 PrepareTurnUI();
 
                 ButtonLienPrive.GetComponent<CanvasGroup>()
-                    .Visible(RoomManager.BaseGame.ShortLink != string.Empty && PartyManager.GameProperty.Private);
+                    .Visible(!string.IsNullOrEmpty(RoomManager.BaseGame.ShortLink) && PartyManager.GameProperty.Private);
 
                 // Shown from here, the tournament result only appears while the table is enabled.
                 if (RoomManager.TournamentWinToShow)

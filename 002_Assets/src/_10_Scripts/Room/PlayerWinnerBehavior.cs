@@ -47,9 +47,14 @@ namespace Assets._10_Scripts.Room
 
         private System.Collections.IEnumerator Tempo(float duration)
         {
+            var particle = this._particle;
             yield return new WaitForSeconds(duration);
 
-            this.StopWinAnim();
+            // A burst stopped and started again meanwhile is left to its own timer.
+            if (this._particle == particle)
+            {
+                this.StopWinAnim();
+            }
         }
 
         public void OnDestroy()
