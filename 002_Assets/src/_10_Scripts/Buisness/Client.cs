@@ -278,8 +278,8 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandleOperationFindGame(OperationResponse operationResponse)
         {
-            // NoRandomMatchFound is not treated as an error. The client waits, and a later
-            // JoinnedGame event brings the room to join.
+            // NoMatchFound is not treated as an error. The client waits, and a later
+            // JoinOrCreateGame event brings the room to join.
             if (operationResponse.ReturnCode == (short)PokerErrorCode.NoMatchFound)
             {
                 KGFDebug.LogInfo("HandleOperationFindGame WaitForRoomInWaitEvent", KGFCategories.PartyLogique);
@@ -499,8 +499,8 @@ namespace Assets._10_Scripts.Buisness
 
             var parameters = new Hashtable();
 
-            // A fixed bind or cave is only sent when automatic choice is off. Sng sends BindId and
-            // Cash sends CaveId, and other game types send neither.
+            // A fixed bind or cave is only sent when automatic choice is off. Standard sends BindId
+            // and Tounament sends CaveId, and other game types send neither.
             if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Standard)
             {
                 parameters.Add("BindId", PartyManager.GameProperty.BindID);
@@ -526,7 +526,7 @@ namespace Assets._10_Scripts.Buisness
         {
             Player.IsLogInMode = LoginMode.NotLogged;
 
-            // Only PrivateUnlimited games can join a given room name. Any other case, or a null
+            // Only Unknow games can join a given room name. Any other case, or a null
             // id, creates a new room with a random GUID name.
             if (gameId == null || PartyManager.GameProperty.GameType != GameType.Unknow)
             {
@@ -667,9 +667,9 @@ namespace Assets._10_Scripts.Buisness
 
         /// <summary>
         /// Works out the chip amount that the SetPosition response will later give back or take
-        /// from the local store inventory. In Sng it is the player's current GameAmount when
+        /// from the local store inventory. In Standard it is the player's current GameAmount when
         /// standing up (position -1), else the buy-in passed in. In other game types it is the sum
-        /// of the big and small blind of the current cave when sitting, and 0 when standing up, so
+        /// of the buy-in and the fee of the current cave when sitting, and 0 when standing up, so
         /// nothing is refunded.
         /// </summary>
         private int CalcSetPositionAmount(short position, int gameAmount)
@@ -744,7 +744,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 case (byte)EventCode.JoinOrCreateGame:
                     
-                    KGFDebug.LogInfo("EventCode.JoinnedGame ", KGFCategories.PartyLogique);
+                    KGFDebug.LogInfo("EventCode.JoinOrCreateGame ", KGFCategories.PartyLogique);
                     PartyManager.GameProperty.BindID = (int)photonEvent[(byte)PokerEventParameterCode.BindId];
                     PartyManager.GameProperty.CaveId = (int)photonEvent[(byte)PokerEventParameterCode.CaveId];
                     // The game type arrives as a byte and is widened to int before the cast to the
@@ -1023,8 +1023,8 @@ namespace Assets._10_Scripts.Buisness
         /// <summary> Logint the user regargin his saving state. </summary>
         internal void LoginAction()
         {
-            // NoLogin goes to the login screen. Facebook logs in through the SDK for the global or
-            // the current party. Lite logs in to the master directly. Any other mode does nothing.
+            // NotLogged goes to the login screen. Facebook logs in through the SDK for the global or
+            // the current party. Guest logs in to the master directly. Any other mode does nothing.
             switch (Player.LoginMode)
             {
                 case LoginMode.NotLogged:

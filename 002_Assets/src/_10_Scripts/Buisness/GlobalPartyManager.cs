@@ -41,7 +41,7 @@ namespace Assets._10_Scripts.Buisness
         public PartyScreen Screen { get; set; }
 
         /// <summary>
-        /// The lobby always reports FoldUp and ignores assignments.
+        /// The lobby always reports Unknow and ignores assignments.
         /// </summary>
         public GameType GameType
         {

@@ -47,7 +47,7 @@ namespace Assets._10_Scripts.Main
 
                 // Find cat item
                 var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindElementCode.BindId);
-                // If no GameType entry exists, FirstOrDefault returns a default pair, and its null
+                // If no BindId entry exists, FirstOrDefault returns a default pair, and its null
                 // Value makes the int cast throw into the catch.
                 var currentValue = currentCat.Value;
 

@@ -40,7 +40,7 @@ namespace Assets._10_Scripts.Main
 
         /// <summary>
         /// The slider value is used as the key into ListeCave. A missing key or a missing
-        /// CaveGameType value throws, is caught and reported as a connect error, and the dialogue
+        /// CaveId value throws, is caught and reported as a connect error, and the dialogue
         /// stays open.
         /// </summary>
         public void OnButtonPlayClick()

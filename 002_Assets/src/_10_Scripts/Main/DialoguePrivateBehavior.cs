@@ -99,8 +99,6 @@ namespace Assets._10_Scripts.Main
             {
                 first = liste.OrderByDescending((el) => (long)el.Value[(byte)BindElementCode.Cave]).FirstOrDefault();
             }
-            // Indexes with a byte key, while the other lookups pass the enum; both must reach the
-            // same dictionary entry.
             PartyManager.Play(true, true, GameType.Tounament, 0,
                                      (int)first.Value[(byte)BindElementCode.CaveId], null);
         }

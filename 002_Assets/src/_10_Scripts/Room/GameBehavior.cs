@@ -263,7 +263,7 @@ namespace Assets._10_Scripts.Room {
             var buttonWaiting = ButtonsWaitingTurn.GetComponent<CanvasGroup>();
             var buttonInPlay = BouttonsCurrentPlayer.GetComponent<CanvasGroup>();
 
-            // The waiting buttons show only for a player with status NEW whose turn it is not.
+            // The waiting buttons show only for a player with status WaitingHisTurn whose turn it is not.
             var canPlay = !isPlayerTurn && RoomManager.Player.BasePlayer.Status == ActivePlayerStatus.WaitingHisTurn;
             buttonWaiting.Visible(canPlay);
             buttonInPlay.Visible(isPlayerTurn);

@@ -138,7 +138,7 @@ namespace Assets._10_Scripts.Room
                     this.ImageTimer.GetComponent<Image>().fillAmount = 0;
                 }
 
-                // The drop overlay shows only for a seated player whose status is NotRunning.
+                // The drop overlay shows only for a seated player whose status is Droped.
                 this.ImageDrop.GetComponent<CanvasGroup>().alpha = this.Player != null &&
                                                                    this.Player.BasePlayer.Status ==
                                                                    ActivePlayerStatus.Droped
