@@ -503,12 +503,12 @@ namespace Assets._10_Scripts.Buisness
             // and Tounament sends CaveId, and other game types send neither.
             if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Standard)
             {
-                parameters.Add("BindId", PartyManager.GameProperty.BindID);
+                parameters.Add(PokerGameProperties.BindId, PartyManager.GameProperty.BindID);
             }
 
             if (!Player.PartyManager.BindAuto && PartyManager.GameProperty.GameType == GameType.Tounament)
             {
-                parameters.Add("CaveId", PartyManager.GameProperty.CaveId);
+                parameters.Add(PokerGameProperties.CaveId, PartyManager.GameProperty.CaveId);
             }
 
             var operationParameters = new Dictionary<byte, object>
@@ -556,8 +556,8 @@ namespace Assets._10_Scripts.Buisness
         private void OpJoinOrCreateRoom(string roomName)
         {
             // The whole game property goes into the room properties and is made visible in the
-            // lobby under the key PokerGameProperty.
-            var pokerGameProperty = new Hashtable { { "PokerGameProperty", PartyManager.GameProperty } };
+            // lobby under the key PokerGameCustomProperties.
+            var pokerGameProperty = new Hashtable { { PokerGameProperties.PokerGameCustomProperties, PartyManager.GameProperty } };
 
             var roomOpts = new RoomOptions
             {
@@ -566,7 +566,7 @@ namespace Assets._10_Scripts.Buisness
                 IsOpen = true,
                 IsVisible = true,
                 CheckUserOnJoin = true,
-                CustomRoomPropertiesForLobby = new[] { "PokerGameProperty" },
+                CustomRoomPropertiesForLobby = new[] { PokerGameProperties.PokerGameCustomProperties },
                 MaxPlayers = 0,
                 PlayerTtl = 10000        // Wait a few seconds in pour the Creator.
             };

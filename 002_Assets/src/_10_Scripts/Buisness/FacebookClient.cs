@@ -106,7 +106,7 @@ namespace Assets._10_Scripts.Buisness
 
             string prenom;
             // The name is merged only when first_name is present; Friends is read either way.
-            if (Profile.TryGetValue("first_name", out prenom))
+            if (Profile.TryGetValue(FacebookAttributs.FirstName, out prenom))
             {
                 ApplicationManager.Instance.GlobalPartyManager.PokerPlayer.FacebookName = prenom;
                 ApplicationManager.Instance.MergeName();

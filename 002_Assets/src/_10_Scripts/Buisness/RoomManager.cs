@@ -236,13 +236,13 @@ namespace Assets._10_Scripts.Buisness
             var bind = ListBinds.Instance.ListeBind;
 
 
-            // Keys 249 and 251 hold the big blind and minimum buy-in; a missing key yields zero.
-            long bigBlind = (long)bind[bindId].FirstOrDefault(el => el.Key == 249).Value;
-            long minBuyIn = (long)bind[bindId].FirstOrDefault(el => el.Key == 251).Value;
+            // A missing key yields zero.
+            long maxBuyIn = (long)bind[bindId].FirstOrDefault(el => el.Key == (byte)BindElementCode.MaxBuyIn).Value;
+            long minBuyIn = (long)bind[bindId].FirstOrDefault(el => el.Key == (byte)BindElementCode.MinBuyIn).Value;
 
-            // Buy-in is a quarter of the bankroll capped at the big blind, e.g. 1000 and blind 100
-            // gives 100.
-            long buyIn = Math.Min((long)Player.PlayerProperties.GlobalAmount / 4, bigBlind);
+            // Buy-in is a quarter of the bankroll capped at the maximum buy-in, e.g. 1000 and
+            // maximum 100 gives 100.
+            long buyIn = Math.Min((long)Player.PlayerProperties.GlobalAmount / 4, maxBuyIn);
 
             // A bankroll under 4 makes the quarter zero, so the whole bankroll is used instead.
             if (buyIn == 0)

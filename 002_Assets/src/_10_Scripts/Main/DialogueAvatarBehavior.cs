@@ -45,18 +45,19 @@ namespace Assets._10_Scripts.Main
             int width = (int)rectTransform.rect.width;
             int height = (int)rectTransform.rect.height;
 
-            // The height is split into 4 rows and 5 gaps, and the width into 5 columns and 6 gaps.
+            // The height is split into Rows rows and Rows + 1 gaps, and the width into Cols columns
+            // and Cols + 1 gaps.
             // For a 500x400 pop-up, sizeByHeight = (400-100)/4 = 75 and sizeByWidth = (500-150)/5
             // = 70, so size = 70.
-            var sizeByHeight = (height - (height * MarginPerCent * 5)) / 4;
-            var sizeByWidth = (width - (width * MarginPerCent * 6)) / 5;
+            var sizeByHeight = (height - (height * MarginPerCent * (Rows + 1))) / Rows;
+            var sizeByWidth = (width - (width * MarginPerCent * (Cols + 1))) / Cols;
 
             var size = Math.Min(sizeByHeight, sizeByWidth);
 
             // The margins are recomputed from the chosen size, so the leftover space is spread
             // evenly. In the example, (500-350)/6 = 25 and (400-280)/5 = 24.
-            var marginLeftRight = (width - (size * 5)) / 6;
-            var marginTopBottom = (height - (size * 4)) / 5;
+            var marginLeftRight = (width - (size * Cols)) / (Cols + 1);
+            var marginTopBottom = (height - (size * Rows)) / (Rows + 1);
 
             // Id 0 is the Facebook picture, so non-Facebook players start at avatar1.
             var idAvatar = 1;

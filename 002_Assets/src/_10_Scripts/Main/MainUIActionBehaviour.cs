@@ -31,7 +31,7 @@ namespace Assets._10_Scripts.Main
 
         /// <summary>
         /// The stake dialog may risk a fifth of the global amount; the slider lists only stakes
-        /// whose value under code 255 is at most that fifth.
+        /// whose LowBind is at most that fifth.
         /// </summary>
         public void ShowBindDialogue(Boolean privateParty)
         {
@@ -43,7 +43,7 @@ namespace Assets._10_Scripts.Main
             if (
                 !GameObject.GetComponent<DialogueBindsBehavior>()
                     .InitSlideBar(ListBinds.Instance.ListeBind,
-                        (BindElementCode) 255, 0.0025f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount/5))
+                        BindElementCode.LowBind, 0.0025f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount/5))
             {
                 // When no stake is affordable the dialog is removed right after creation and an
                 // insufficient-funds message is shown.
@@ -62,7 +62,7 @@ namespace Assets._10_Scripts.Main
         }
 
         /// <summary>
-        /// Same flow as the stake dialog, but code 245 is compared with the whole global amount and
+        /// Same flow as the stake dialog, but the Cave is compared with the whole global amount and
         /// the preselection target is a quarter of it.
         /// </summary>
         public void ShowTournamenentDialogue(Boolean privateParty)
@@ -74,7 +74,7 @@ namespace Assets._10_Scripts.Main
             GameObject.GetComponent<DialogueCaveBehavior>().PrivateParty = privateParty;
             if (!GameObject.GetComponent<DialogueCaveBehavior>()
                     .InitSlideBar(ListBinds.Instance.ListeCave,
-                        (BindElementCode)245, 0.25f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount))
+                        BindElementCode.Cave, 0.25f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount))
             {
                 Destroy(GameObject);
                 MessageBox.Show(I2.Loc.ScriptLocalization.Get(I2TranslationConst.InsuffisanteAmount), I2.Loc.ScriptLocalization.Get(I2TranslationConst.Error), null, MessageBoxButtons.OK);

@@ -30,7 +30,7 @@ namespace Assets._10_Scripts.Room
 
         /// <summary>
         /// The slider counts steps of Pas. Step n means a buy-in of n*Pas, and the range runs from
-        /// 1 to (BigBlind−Pas)/Pas+1. For example, with Pas 10 and BigBlind 100, max is 10 and the
+        /// 1 to (MaxBuyIn−Pas)/Pas+1. For example, with Pas 10 and MaxBuyIn 100, max is 10 and the
         /// default step is 5.
         /// </summary>
         public void Init()
@@ -43,9 +43,9 @@ namespace Assets._10_Scripts.Room
 
                 Slider.minValue = 1;
 
-                var bigBlind = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MaxBuyIn).Value;
+                var maxBuyIn = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MaxBuyIn).Value;
                 var min = (long) listebind[bindId].FirstOrDefault(el => el.Key == (byte) BindElementCode.MinBuyIn).Value;
-                var delta = bigBlind - min;
+                var delta = maxBuyIn - min;
                 Slider.maxValue = delta/Pas + 1;
 
 
@@ -79,7 +79,7 @@ namespace Assets._10_Scripts.Room
                 TextMinBuyIn.text = sb.ToString();
 
                 sb = new StringBuilder();
-                sb.Append(Util.ConvertMoneyToString(bigBlind));
+                sb.Append(Util.ConvertMoneyToString(maxBuyIn));
                 TextMaxBuyIn.text = sb.ToString();
             }
             catch (System.Exception ex)
