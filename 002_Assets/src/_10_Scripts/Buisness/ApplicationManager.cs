@@ -71,7 +71,7 @@ namespace Assets._10_Scripts.Buisness
 
             if (SplashScreen == null)
             {
-                SplashScreen = GlobalPartyManager.SplashScreenGameObject = (GameObject)GameObject.Instantiate(SplashScreenPrefab);
+                SplashScreen = GlobalPartyManager.SplashScreenGameObject = GameObject.Instantiate(SplashScreenPrefab);
                 SplashScreen.GetComponent<SplashScreen.SplashScreenBehavior>().PartyManager = GlobalPartyManager;
                 SplashScreen.GetComponent<RectTransform>().SetParentFullSizeStrech(Screen);
             }
@@ -113,7 +113,7 @@ namespace Assets._10_Scripts.Buisness
             // Reuses an existing login screen instead of creating a second one.
             if (LoginScreen == null)
             {
-                LoginScreen = (GameObject)GameObject.Instantiate(LoginScreenPrefab);
+                LoginScreen = GameObject.Instantiate(LoginScreenPrefab);
             }
             LoginScreen.GetComponent<RectTransform>().SetParentFullSizeStrech(Screen);
             MainGameObject.GetComponent<Main.TopMainUIActionBehaviour>().Enabled = false;

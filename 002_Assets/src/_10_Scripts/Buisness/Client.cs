@@ -245,11 +245,9 @@ namespace Assets._10_Scripts.Buisness
                 KGFDebug.LogInfo("Log on game", KGFCategories.PartyLogique);
                 IsOnError = false;
 
-                object[] basePlayersArray;
-
                 // The casts assume the server always sends these parameters with these types. A
                 // missing key or a wrong type throws.
-                basePlayersArray = (object[])operationResponse.Parameters[(byte)PokerEventParameterCode.BasePlayers];
+                var basePlayersArray = (object[])operationResponse.Parameters[(byte)PokerEventParameterCode.BasePlayers];
 
                 RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
 
@@ -513,7 +511,7 @@ namespace Assets._10_Scripts.Buisness
 
             var operationParameters = new Dictionary<byte, object>
                 {
-                    { (byte)PokerEventParameterCode.GameType, (byte)(int)base.PartyManager.GameProperty.GameType },
+                    { (byte)PokerEventParameterCode.GameType, (byte)base.PartyManager.GameProperty.GameType },
                     { (byte)PokerEventParameterCode.CustomProperty, parameters }
                 };
 
@@ -747,9 +745,8 @@ namespace Assets._10_Scripts.Buisness
                     KGFDebug.LogInfo("EventCode.JoinOrCreateGame ", KGFCategories.PartyLogique);
                     PartyManager.GameProperty.BindID = (int)photonEvent[(byte)PokerEventParameterCode.BindId];
                     PartyManager.GameProperty.CaveId = (int)photonEvent[(byte)PokerEventParameterCode.CaveId];
-                    // The game type arrives as a byte and is widened to int before the cast to the
-                    // enum.
-                    PartyManager.GameProperty.GameType = (GameType)(int)(byte)photonEvent[(byte)PokerEventParameterCode.GameType];
+                    // The game type arrives as a byte.
+                    PartyManager.GameProperty.GameType = (GameType)(byte)photonEvent[(byte)PokerEventParameterCode.GameType];
 
                     OpJoinOrCreateRoom((string)photonEvent[(byte)PokerEventParameterCode.GameId]);
                     break;
@@ -881,9 +878,7 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandleRoomStatusChangeEvent(EventData photonEvent)
         {
-            object[] basePlayersArray;
-
-            basePlayersArray = (object[])photonEvent.Parameters[(byte)PokerEventParameterCode.BasePlayers];
+            var basePlayersArray = (object[])photonEvent.Parameters[(byte)PokerEventParameterCode.BasePlayers];
 
             RoomManager.BasePlayers = basePlayersArray.Cast<BasePlayer>().ToList();
 
@@ -955,7 +950,7 @@ namespace Assets._10_Scripts.Buisness
         {
             ExitGames.Client.Photon.LoadBalancing.Player playerJoinning;
             int playerId = (int)eventData.Parameters[(byte)PokerEventParameterCode.UserId];
-            if (LocalPlayer.RoomReference.Players.TryGetValue((int)playerId, out playerJoinning))
+            if (LocalPlayer.RoomReference.Players.TryGetValue(playerId, out playerJoinning))
             {
             }
         }

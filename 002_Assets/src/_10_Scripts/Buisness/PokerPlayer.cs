@@ -158,9 +158,7 @@ namespace Assets._10_Scripts.Buisness
             {
                 // Looked up by actor number on every access; with no match the standing
                 // placeholder is returned.
-                var result = RoomManager.BasePlayers.FirstOrDefault(player => player.ActorNr == ID);
-                result = result ?? PlayerDebout;
-                return result;
+                return RoomManager.BasePlayers.FirstOrDefault(player => player.ActorNr == ID) ?? PlayerDebout;
             }
         }
 

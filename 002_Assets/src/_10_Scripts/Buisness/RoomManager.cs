@@ -242,12 +242,12 @@ namespace Assets._10_Scripts.Buisness
 
             // Buy-in is a quarter of the bankroll capped at the maximum buy-in, e.g. 1000 and
             // maximum 100 gives 100.
-            long buyIn = Math.Min((long)Player.PlayerProperties.GlobalAmount / 4, maxBuyIn);
+            long buyIn = Math.Min(Player.PlayerProperties.GlobalAmount / 4, maxBuyIn);
 
             // A bankroll under 4 makes the quarter zero, so the whole bankroll is used instead.
             if (buyIn == 0)
             {
-                buyIn = (long)Player.PlayerProperties.GlobalAmount;
+                buyIn = Player.PlayerProperties.GlobalAmount;
             }
 
 

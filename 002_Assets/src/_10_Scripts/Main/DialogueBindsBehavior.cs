@@ -46,7 +46,7 @@ namespace Assets._10_Scripts.Main
                 var currentListeBind = liste[(int)Slider.value];
 
                 // Find cat item
-                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindElementCode.BindId);
+                var currentCat = currentListeBind.FirstOrDefault((el) => el.Key == (byte)BindElementCode.BindId);
                 // If no BindId entry exists, FirstOrDefault returns a default pair, and its null
                 // Value makes the int cast throw into the catch.
                 var currentValue = currentCat.Value;

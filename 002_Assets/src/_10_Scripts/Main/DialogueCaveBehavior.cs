@@ -52,7 +52,7 @@ namespace Assets._10_Scripts.Main
                 var currentListeBind = liste[(int)Slider.value];
 
                 // Find cat item
-                var currentCat = currentListeBind.FirstOrDefault((el) => (byte)el.Key == (byte)BindElementCode.CaveId);
+                var currentCat = currentListeBind.FirstOrDefault((el) => el.Key == (byte)BindElementCode.CaveId);
                 var currentValue = currentCat.Value;
 
                 // connection à la table en considerant la parametere placé dans la cat

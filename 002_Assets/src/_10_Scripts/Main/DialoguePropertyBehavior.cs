@@ -71,7 +71,7 @@ namespace Assets._10_Scripts.Main
         {
             // The avatar picker fills this dialog's rect and holds a back-reference so it can
             // refresh this dialog.
-            var GameObject = (GameObject) UnityEngine.Object.Instantiate(DialogueAvatarPrefab);
+            var GameObject = UnityEngine.Object.Instantiate(DialogueAvatarPrefab);
             GameObject.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
             GameObject.GetComponent<DialogueAvatarBehavior>().MyDialoguePropertyBehavior = this;

@@ -35,7 +35,7 @@ namespace Assets._10_Scripts.Main
         /// </summary>
         public void ShowBindDialogue(Boolean privateParty)
         {
-            var GameObject = (GameObject) UnityEngine.Object.Instantiate(BindsDialoguePrefab);
+            var GameObject = UnityEngine.Object.Instantiate(BindsDialoguePrefab);
             GameObject.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
             GameObject.GetComponent<DialogueBindsBehavior>().PartyManager = _partyManager;
@@ -67,7 +67,7 @@ namespace Assets._10_Scripts.Main
         /// </summary>
         public void ShowTournamenentDialogue(Boolean privateParty)
         {
-            var GameObject = (GameObject)UnityEngine.Object.Instantiate(CaveDialoguePrefab);
+            var GameObject = UnityEngine.Object.Instantiate(CaveDialoguePrefab);
             GameObject.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
             GameObject.GetComponent<DialogueCaveBehavior>().PartyManager = _partyManager;
@@ -85,7 +85,7 @@ namespace Assets._10_Scripts.Main
         {
             // The private flag is set on the shared game properties before the dialog opens.
             PartyManager.GameProperty.Private = true;
-            var GameObject = (GameObject)UnityEngine.Object.Instantiate(PrivatePartyDialoguePrefab);
+            var GameObject = UnityEngine.Object.Instantiate(PrivatePartyDialoguePrefab);
             GameObject.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
             GameObject.GetComponent<DialoguePrivateBehavior>().MainUIActionBehaviour = GetComponent<MainUIActionBehaviour>();

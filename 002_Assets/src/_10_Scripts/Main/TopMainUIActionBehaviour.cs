@@ -97,7 +97,7 @@ namespace Assets._10_Scripts.Main
         {
             // Keeps a reference to the opened dialog; it is replaced, not closed, if the button is
             // pressed again.
-            DialogueProperty = (GameObject)Instantiate(DialoguePropertyPrefab);
+            DialogueProperty = Instantiate(DialoguePropertyPrefab);
             DialogueProperty.GetComponent<RectTransform>()
                     .SetParentFullSizeStrech(GetComponent<RectTransform>());
             DialogueProperty.GetComponent<DialoguePropertyBehavior>().Show(ApplicationManager.Instance.GlobalPartyManager.PokerPlayer);
@@ -108,7 +108,7 @@ namespace Assets._10_Scripts.Main
 
         public void OnButtonBuyClick()
         {
-            DialogueBuy = (GameObject)Instantiate(DialogueBuyPrefab);
+            DialogueBuy = Instantiate(DialogueBuyPrefab);
             DialogueBuy.GetComponent<RectTransform>()
                     .SetParentFullSizeStrech(GetComponent<RectTransform>());
             // The store is handed the buy dialog so it can reach it after a purchase.

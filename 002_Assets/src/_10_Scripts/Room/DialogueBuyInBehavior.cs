@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text;
 using Assets._10_Scripts.Buisness;
 using Assets._10_Scripts.Buisness.Interface;
 using Assets.Scripts.Enums;
@@ -74,13 +73,9 @@ namespace Assets._10_Scripts.Room
                     OnSliderChangeChange();
                 }
 
-                StringBuilder sb = new StringBuilder();
-                sb.Append(Util.ConvertMoneyToString(min));
-                TextMinBuyIn.text = sb.ToString();
+                TextMinBuyIn.text = Util.ConvertMoneyToString(min);
 
-                sb = new StringBuilder();
-                sb.Append(Util.ConvertMoneyToString(maxBuyIn));
-                TextMaxBuyIn.text = sb.ToString();
+                TextMaxBuyIn.text = Util.ConvertMoneyToString(maxBuyIn);
             }
             catch (System.Exception ex)
             {
@@ -105,9 +100,7 @@ namespace Assets._10_Scripts.Room
             var listebind = ListBinds.Instance.ListeBind;
             if (listebind != null)
             {
-                var sb = new StringBuilder();
-                sb.Append(Util.ConvertMoneyToString(this.Pas * (long) Slider.value));
-                TextBuyIn.text = sb.ToString();
+                TextBuyIn.text = Util.ConvertMoneyToString(this.Pas * (long) Slider.value);
             }
         }
 

@@ -71,7 +71,7 @@ namespace Assets._10_Scripts.Room {
             // unchanged. _pas is zero until the first raise click, so this must not run before
             // then.
             long val = (int)SliderRaise.value;
-            val = ((int)val/_pas)*_pas;
+            val = (val/_pas)*_pas;
             GetComponent<GameBehavior>().BetAmount = val;
             TextRaise.GetComponent<Text>().text = Util.ConvertMoneyToString(val);
         }

@@ -84,7 +84,7 @@ namespace Assets._10_Scripts.Room {
                     // the local player at seat 3, seat 1 lands on slot 9 + (1 - 3) = 7.
                     var screenPosition = position - positionCentral;
                     if (screenPosition < 0) {
-                        screenPosition = (short)(9 + screenPosition);
+                        screenPosition = 9 + screenPosition;
                     }
 
                     var playerBehaviour = PlayersGameObjects[screenPosition].GetComponent<PlayerBehavior>();
@@ -101,8 +101,8 @@ namespace Assets._10_Scripts.Room {
                         playerBehaviour.Player.PlayerWinnerBehavior =
                             PlayersGameObjects[screenPosition].GetComponent<PlayerWinnerBehavior>();
                     }
-                    playerBehaviour.GetComponent<PlayerBehavior>().PartyManager = PartyManager;
-                    playerBehaviour.GetComponent<PlayerBehavior>().RoomManager = RoomManager;
+                    playerBehaviour.PartyManager = PartyManager;
+                    playerBehaviour.RoomManager = RoomManager;
                 }
             }
         }

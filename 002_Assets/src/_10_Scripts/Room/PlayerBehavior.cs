@@ -211,7 +211,7 @@ namespace Assets._10_Scripts.Room
 
                 // The dealer button and bet text appear only once at least two players hold a
                 // position of 0 or more. With fewer, both stay blank.
-                if (this.Player.RoomReference.Players.Count(pair => ((Buisness.PokerPlayer)(object)pair.Value).BasePlayer.Position >= 0) >= 2)
+                if (this.Player.RoomReference.Players.Count(pair => ((Buisness.PokerPlayer)pair.Value).BasePlayer.Position >= 0) >= 2)
                 {
                     displayDealerJeton = this.Player.IsButton;
 
