@@ -694,13 +694,13 @@ namespace Assets._10_Scripts.Buisness
                 {
                     // Takes the first cave whose CaveId matches the game property. If none
                     // matches, Value is null and the indexer on the next line throws.
-                    var listBindEntryToModify = ListBinds.Instance.ListeCave.FirstOrDefault(
+                    var cave = ListBinds.Instance.ListeCave.FirstOrDefault(
                         pair => (int)pair.Value[(byte)BindElementCode.CaveId] == PartyManager.GameProperty.CaveId).Value;
 
                     // The buy-in and the fee are stored as long and summed before the cast to int, so a sum
                     // above int.MaxValue does not fit in the returned amount. Example: buy-in
                     // 200 plus fee 100 gives an amount of 300.
-                    amount = (int)((long)listBindEntryToModify[(byte)BindElementCode.Cave] + (long)listBindEntryToModify[(byte)BindElementCode.Frais]);
+                    amount = (int)((long)cave[(byte)BindElementCode.Cave] + (long)cave[(byte)BindElementCode.Frais]);
                 }
 
                 if (position == -1)
@@ -848,8 +848,8 @@ namespace Assets._10_Scripts.Buisness
 
         private void HandleWinEvent(EventData eventData)
         {
-            var cardOperation = ((Winners)eventData.Parameters[(byte)PokerEventParameterCode.WinnersId]).WinnersId;
-            var dict = cardOperation.Cast<DictionaryEntry>().ToDictionary(kvp => (int)kvp.Key, kvp => (int[])kvp.Value);
+            var winnersId = ((Winners)eventData.Parameters[(byte)PokerEventParameterCode.WinnersId]).WinnersId;
+            var dict = winnersId.Cast<DictionaryEntry>().ToDictionary(kvp => (int)kvp.Key, kvp => (int[])kvp.Value);
             RoomManager.Winner(dict, (int)eventData.Parameters[(byte)PokerEventParameterCode.WinAnimDuration]);
 
             var players = ((PlayersCards)eventData.Parameters[(byte)PokerEventParameterCode.PlayersCards]).PlayersCard;

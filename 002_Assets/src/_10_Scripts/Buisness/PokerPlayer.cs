@@ -89,11 +89,11 @@ namespace Assets._10_Scripts.Buisness
         }
 
 
-        protected internal PokerPlayer(string name, int actorId, bool isLocal, Hashtable playerProperties, RoomManager roomManager, IPartyManager partyManagerManager)
+        protected internal PokerPlayer(string name, int actorId, bool isLocal, Hashtable playerProperties, RoomManager roomManager, IPartyManager partyManager)
             : base(name, actorId, isLocal, playerProperties)
         {
             RoomManager = roomManager;
-            PartyManager = partyManagerManager;
+            PartyManager = partyManager;
             PlayerProperties = new PlayerProperties();
         }
 

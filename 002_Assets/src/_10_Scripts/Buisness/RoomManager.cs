@@ -126,11 +126,11 @@ namespace Assets._10_Scripts.Buisness
         {
             if (GameBehaviorOk())
             {
-                var ObjectTuto = MonoBehaviour.Instantiate(PartyManager.RoomGameObject.GetComponent<GameBehavior>().DialogueBuyInPrefab);
-                ObjectTuto.GetComponent<RectTransform>().SetParentFullSizeStrech(PartyManager.RoomGameObject.GetComponent<RectTransform>());
-                ObjectTuto.GetComponent<DialogueBuyInBehavior>().PartyManager = PartyManager;
-                ObjectTuto.GetComponent<DialogueBuyInBehavior>().RoomManager = this;
-                ObjectTuto.GetComponent<DialogueBuyInBehavior>().Init();
+                var dialogue = MonoBehaviour.Instantiate(PartyManager.RoomGameObject.GetComponent<GameBehavior>().DialogueBuyInPrefab);
+                dialogue.GetComponent<RectTransform>().SetParentFullSizeStrech(PartyManager.RoomGameObject.GetComponent<RectTransform>());
+                dialogue.GetComponent<DialogueBuyInBehavior>().PartyManager = PartyManager;
+                dialogue.GetComponent<DialogueBuyInBehavior>().RoomManager = this;
+                dialogue.GetComponent<DialogueBuyInBehavior>().Init();
                 PositionToSit = placeToSit.Position;
             }
         }
@@ -200,9 +200,9 @@ namespace Assets._10_Scripts.Buisness
         private void ActionAuto()
         {
             // Amount the player still owes to match the current bet.
-            var amountToCall2 =
+            var amountToCall =
                 BaseGame.CurrentBet - Player.BasePlayer.OnTableAmount;
-            if (ToggleParoleMem || ToggleSuivreMem || ToggleToutSuivreMem || (amountToCall2 == 0 && ToggleParoleCoucherMem))
+            if (ToggleParoleMem || ToggleSuivreMem || ToggleToutSuivreMem || (amountToCall == 0 && ToggleParoleCoucherMem))
             {
                 OnCallClick();
             }
@@ -265,9 +265,9 @@ namespace Assets._10_Scripts.Buisness
         {
             if (GameBehaviorOk())
             {
-                var ObjectTuto = MonoBehaviour.Instantiate(PartyManager.RoomGameObject.GetComponent<GameBehavior>().DialogueWinPrefab);
-                ObjectTuto.GetComponent<RectTransform>().SetParentFullSizeStrech(PartyManager.RoomGameObject.GetComponent<RectTransform>());
-                ObjectTuto.GetComponent<WinTournamentDialogueBehavior>().Show(rank, amount);
+                var dialogue = MonoBehaviour.Instantiate(PartyManager.RoomGameObject.GetComponent<GameBehavior>().DialogueWinPrefab);
+                dialogue.GetComponent<RectTransform>().SetParentFullSizeStrech(PartyManager.RoomGameObject.GetComponent<RectTransform>());
+                dialogue.GetComponent<WinTournamentDialogueBehavior>().Show(rank, amount);
                 TournamentWinToShow = false;
             }
             else

@@ -71,10 +71,10 @@ namespace Assets._10_Scripts.Main
         {
             // The avatar picker fills this dialog's rect and holds a back-reference so it can
             // refresh this dialog.
-            var GameObject = UnityEngine.Object.Instantiate(DialogueAvatarPrefab);
-            GameObject.GetComponent<RectTransform>()
+            var dialogue = UnityEngine.Object.Instantiate(DialogueAvatarPrefab);
+            dialogue.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
-            GameObject.GetComponent<DialogueAvatarBehavior>().MyDialoguePropertyBehavior = this;
+            dialogue.GetComponent<DialogueAvatarBehavior>().MyDialoguePropertyBehavior = this;
         }
 
         public void Update()

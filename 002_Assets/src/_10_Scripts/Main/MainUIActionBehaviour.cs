@@ -35,19 +35,19 @@ namespace Assets._10_Scripts.Main
         /// </summary>
         public void ShowBindDialogue(Boolean privateParty)
         {
-            var GameObject = UnityEngine.Object.Instantiate(BindsDialoguePrefab);
-            GameObject.GetComponent<RectTransform>()
+            var dialogue = UnityEngine.Object.Instantiate(BindsDialoguePrefab);
+            dialogue.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
-            GameObject.GetComponent<DialogueBindsBehavior>().PartyManager = _partyManager;
-            GameObject.GetComponent<DialogueBindsBehavior>().PrivateParty = privateParty;
+            dialogue.GetComponent<DialogueBindsBehavior>().PartyManager = _partyManager;
+            dialogue.GetComponent<DialogueBindsBehavior>().PrivateParty = privateParty;
             if (
-                !GameObject.GetComponent<DialogueBindsBehavior>()
+                !dialogue.GetComponent<DialogueBindsBehavior>()
                     .InitSlideBar(ListBinds.Instance.ListeBind,
                         BindElementCode.LowBind, 0.0025f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount/5))
             {
                 // When no stake is affordable the dialog is removed right after creation and an
                 // insufficient-funds message is shown.
-                Destroy(GameObject);
+                Destroy(dialogue);
                 MessageBox.Show(I2.Loc.ScriptLocalization.Get(I2TranslationConst.InsuffisanteAmount), I2.Loc.ScriptLocalization.Get(I2TranslationConst.Error), null, MessageBoxButtons.OK);
             }
         }
@@ -67,16 +67,16 @@ namespace Assets._10_Scripts.Main
         /// </summary>
         public void ShowTournamenentDialogue(Boolean privateParty)
         {
-            var GameObject = UnityEngine.Object.Instantiate(CaveDialoguePrefab);
-            GameObject.GetComponent<RectTransform>()
+            var dialogue = UnityEngine.Object.Instantiate(CaveDialoguePrefab);
+            dialogue.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
-            GameObject.GetComponent<DialogueCaveBehavior>().PartyManager = _partyManager;
-            GameObject.GetComponent<DialogueCaveBehavior>().PrivateParty = privateParty;
-            if (!GameObject.GetComponent<DialogueCaveBehavior>()
+            dialogue.GetComponent<DialogueCaveBehavior>().PartyManager = _partyManager;
+            dialogue.GetComponent<DialogueCaveBehavior>().PrivateParty = privateParty;
+            if (!dialogue.GetComponent<DialogueCaveBehavior>()
                     .InitSlideBar(ListBinds.Instance.ListeCave,
                         BindElementCode.Cave, 0.25f, PartyManager.PokerPlayer.PlayerProperties.GlobalAmount))
             {
-                Destroy(GameObject);
+                Destroy(dialogue);
                 MessageBox.Show(I2.Loc.ScriptLocalization.Get(I2TranslationConst.InsuffisanteAmount), I2.Loc.ScriptLocalization.Get(I2TranslationConst.Error), null, MessageBoxButtons.OK);
             }
         }
@@ -85,11 +85,11 @@ namespace Assets._10_Scripts.Main
         {
             // The private flag is set on the shared game properties before the dialog opens.
             PartyManager.GameProperty.Private = true;
-            var GameObject = UnityEngine.Object.Instantiate(PrivatePartyDialoguePrefab);
-            GameObject.GetComponent<RectTransform>()
+            var dialogue = UnityEngine.Object.Instantiate(PrivatePartyDialoguePrefab);
+            dialogue.GetComponent<RectTransform>()
                 .SetParentFullSizeStrech(GetComponent<RectTransform>());
-            GameObject.GetComponent<DialoguePrivateBehavior>().MainUIActionBehaviour = GetComponent<MainUIActionBehaviour>();
-            GameObject.GetComponent<DialoguePrivateBehavior>().PartyManager = PartyManager;
+            dialogue.GetComponent<DialoguePrivateBehavior>().MainUIActionBehaviour = GetComponent<MainUIActionBehaviour>();
+            dialogue.GetComponent<DialoguePrivateBehavior>().PartyManager = PartyManager;
         }
 
         public void OnButtonTournamenentEnterClick()
