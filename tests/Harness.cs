@@ -124,7 +124,7 @@ namespace Tests
             Until(() => Visible(Table1 + "/Lobby/ButtonQuickPlay"));
         }
 
-        /// <summary> Clicks OK on each server box until none comes within a second. </summary>
+        /// <summary> Clicks OK on each server box until none comes within three seconds. </summary>
         public static void CloseBoxes()
         {
             while (EngineHost.RunUntil(() => Visible("Canvas/MessageBox/OK"), 3))

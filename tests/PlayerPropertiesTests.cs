@@ -28,8 +28,8 @@ namespace Tests
 
             // The buy-in taken by the server comes back in the table's properties only.
             Until(() => global.PlayerProperties.GlobalAmount < start);
-            var table = ApplicationManager.Instance.PartysManagers[0].PokerPlayer.PlayerProperties;
-            Assert.All(Everyone, party => Assert.Same(table, party.PokerPlayer.PlayerProperties));
+            var tableProperties = ApplicationManager.Instance.PartysManagers[0].PokerPlayer.PlayerProperties;
+            Assert.All(Everyone, party => Assert.Same(tableProperties, party.PokerPlayer.PlayerProperties));
         }
 
         [Fact]

@@ -172,11 +172,11 @@ namespace Tests
         public void LogoutAndLoginButtonsGoBackToTheLoginScreen()
         {
             StartAsGuest();
-            var table = ApplicationManager.Instance.PartysManagers[0].Client;
+            var client = ApplicationManager.Instance.PartysManagers[0].Client;
             Do("click " + Table1 + "/Lobby/ButtonQuickPlay");
-            Until(() => table.State == ClientState.Joined);
+            Until(() => client.State == ClientState.Joined);
             Do("click Canvas/Main/TopBar/ButtonLogout");
-            Until(() => Visible("Canvas/Login/ButtonGuest") && table.State == ClientState.Disconnected);
+            Until(() => Visible("Canvas/Login/ButtonGuest") && client.State == ClientState.Disconnected);
 
             Do("click Canvas/Login/ButtonGuest");
             CloseBoxes();

@@ -52,8 +52,8 @@ namespace Tests
             Do("click " + PopUp + "PackAd/ButtonBuy");
             Until(() => Find(Store) == null && Text("Canvas/Main/TopBar/TextAmount") == "11,500");
             Do("click " + Table1 + "/Lobby/ButtonQuickPlay");
-            var table = ApplicationManager.Instance.PartysManagers[0].PokerPlayer;
-            Until(() => table.BasePlayer.GameAmount > 0 && ServerChips + table.BasePlayer.GameAmount == 11500 && Chips == ServerChips);
+            var player = ApplicationManager.Instance.PartysManagers[0].PokerPlayer;
+            Until(() => player.BasePlayer.GameAmount > 0 && ServerChips + player.BasePlayer.GameAmount == 11500 && Chips == ServerChips);
 
             // A paid market purchase sends the buy; the server credits it and refreshes the table's store.
             SoomlaStore.SetStandInMarketPays(true);
@@ -61,10 +61,10 @@ namespace Tests
             Do("click Canvas/Main/TopBar/ButtonStore");
             Until(() => Visible(PopUp + "Pack1/ButtonBuy"));
             Do("click " + PopUp + "Pack1/ButtonBuy");
-            Until(() => PokerStore.Instance.LstVirtualCurrencyPack != packs && ServerChips + table.BasePlayer.GameAmount == 16500);
+            Until(() => PokerStore.Instance.LstVirtualCurrencyPack != packs && ServerChips + player.BasePlayer.GameAmount == 16500);
             Assert.Null(Find(Store));
             Assert.Equal(ServerChips, Chips);
-            Until(() => Text("Canvas/Main/TopBar/TextAmount") == Util.ConvertMoneyToString(16500 - table.BasePlayer.GameAmount));
+            Until(() => Text("Canvas/Main/TopBar/TextAmount") == Util.ConvertMoneyToString(16500 - player.BasePlayer.GameAmount));
         }
 
         [Fact]

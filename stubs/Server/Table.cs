@@ -93,7 +93,7 @@ namespace PokerServer
 
             if (auto || position < 0 || position >= _data.SeatsPerTable || At(position) != null)
             {
-                position = (short)Enumerable.Range(0, _data.SeatsPerTable).Select(i => (short)i).Where(i => At(i) == null).DefaultIfEmpty((short)-1).First();
+                position = Enumerable.Range(0, _data.SeatsPerTable).Select(i => (short)i).Where(i => At(i) == null).DefaultIfEmpty((short)-1).First();
                 if (position < 0)
                 {
                     return PokerErrorCode.InsuffisanteAmount;
